@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Fa;
+using System.Collections;
 using Assets.Code.Game;
 using Code;
 using Code.UI;

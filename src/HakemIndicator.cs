@@ -1,6 +1,7 @@
 using Code;
 using UnityEngine.UI;
 using UnityEngine;
+using Hakem = TelviTo.Models.NetworkModels.Enums.Role;
 
 public class HakemIndicator : MonoBehaviour
 {

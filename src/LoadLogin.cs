@@ -1,6 +1,4 @@
 using Code;
-using Code.BlackjackControllers;
-using Code.Game;
 using Code.UI;
 using TelviTo.Models.NetworkModels;
 using TelviTo.Models.NetworkModels.Enums;
@@ -134,7 +132,7 @@ public class LoadLogin : GameMonoBehaviour
 
         var netDataWriter = new NetDataWriter();
         netDataWriter.Put(email);
-        Network.Instance.SendMessage(MessageTag.ResPw, netDataWriter);
+        Network.Instance.SendMessage(MessageTag.ForgotPassword, netDataWriter);
     }
 
     public void Pinnum(string num)

@@ -1,6 +1,5 @@
 using System;
 using Code;
-using Code.Game;
 using TelviTo.Models.NetworkModels;
 using LiteNetLib.Utils;
 using UnityEngine;

@@ -7,10 +7,8 @@ using Config;
 using LiteNetLib;
 using LiteNetLib.Layers;
 using LiteNetLib.Utils;
-using Code.GameBase;
+using Code;
 using Code.UI;
-using Code.NetworkMessages.FromClient;
-using Code.NetworkMessages.FromServer;
 using TelviTo.Models.NetworkModels;
 using TelviTo.Models.NetworkModels.Enums;
 using UnityEngine;
@@ -24,7 +22,7 @@ using Screen = UnityEngine.Screen;
 /// Persistent singleton that owns the LiteNetLib client, pumps its events each frame and routes
 /// every server message through ServerIncomeMessageEvent.
 /// </summary>
-public class Network : GameMonoBehaviour
+public class Network : GameBase
 {
     public delegate void OnServerIncomeMessage(MessageTag messageTag, NetPacketReader reader, byte channel, DeliveryMethod deliveryMethod);
 
@@ -428,7 +426,7 @@ public class Network : GameMonoBehaviour
                     {
                         var gameName = (GameName)reader.GetShort();
                         var uniqueId = reader.GetString();
-                        // The unique id goes back with ReloadGame so the server can resend the
+                        // The unique id goes back with GetGame so the server can resend the
                         // state when the game's scene is already open; otherwise the scene is
                         // loaded instead.
                         var w = new NetDataWriter();
@@ -442,7 +440,7 @@ public class Network : GameMonoBehaviour
                             case GameName.Backgammon:
                                 if (activeSceneName == SceneNames.Backgammon)
                                 {
-                                    SendMessage(MessageTag.ReloadGame, w);
+                                    SendMessage(MessageTag.GetGame, w);
                                 }
                                 else
                                 {
@@ -453,7 +451,7 @@ public class Network : GameMonoBehaviour
                             case GameName.Blackjack:
                                 if (activeSceneName == SceneNames.Blackjack)
                                 {
-                                    SendMessage(MessageTag.ReloadGame, w);
+                                    SendMessage(MessageTag.GetGame, w);
                                 }
                                 else
                                 {
@@ -464,7 +462,7 @@ public class Network : GameMonoBehaviour
                             case GameName.Hokm:
                                 if (activeSceneName == SceneNames.Hokm)
                                 {
-                                    SendMessage(MessageTag.ReloadGame, w);
+                                    SendMessage(MessageTag.GetGame, w);
                                 }
                                 else
                                 {

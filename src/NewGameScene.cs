@@ -1,4 +1,3 @@
-using Code.NetworkMessages.FromClient;
 using TelviTo.Models.NetworkModels;
 using LiteNetLib.Utils;
 using UnityEngine;
@@ -18,7 +17,7 @@ public class NewGameScene : MonoBehaviour
         {
             var writer = new NetDataWriter();
             writer.Put((short)GameName);
-            Network.Instance.SendMessage(MessageTag.SelectGameByOwner, writer);
+            Network.Instance.SendMessage(MessageTag.GetNewGameConfigs, writer);
         });
     }
 

@@ -1,7 +1,6 @@
 using System;
+using System.Collections;
 using System.Linq;
-using Code.NetworkMessages.FromClient;
-using Code.NetworkMessages.FromServer;
 using TelviTo.Models.NetworkModels;
 using TelviTo.Models.NetworkModels.Enums;
 using LiteNetLib.Utils;
@@ -35,8 +34,8 @@ public class NewGameUi : MonoBehaviour
     /// option.
     /// </summary>
     private int MinGamePrice =>
-        Math.Max(Code.GameBase.GameBase.NewGameConfig.GamePriceMin,
-            Code.GameBase.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].MinPrice);
+        Math.Max(Code.GameBase.NewGameConfig.GamePriceMin,
+            Code.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].MinPrice);
 
     /// <summary>
     /// The text box is left alone while focused, so typing is not overwritten each frame.
@@ -52,41 +51,41 @@ public class NewGameUi : MonoBehaviour
         }
 
         if ((int)GamePriceSlider.minValue != MinGamePrice) GamePriceSlider.minValue = MinGamePrice;
-        if ((int)GamePriceSlider.maxValue != Code.GameBase.GameBase.NewGameConfig.GamePriceMax)
-            GamePriceSlider.maxValue = Code.GameBase.GameBase.NewGameConfig.GamePriceMax;
+        if ((int)GamePriceSlider.maxValue != Code.GameBase.NewGameConfig.GamePriceMax)
+            GamePriceSlider.maxValue = Code.GameBase.NewGameConfig.GamePriceMax;
     }
 
     private void OnEnable()
     {
         // If SelectedGame cannot be parsed, TryParse sets it to the default GameName value.
-        Enum.TryParse(Code.GameBase.GameBase.NewGameConfig.SelectedGame, out SelectedGame);
+        Enum.TryParse(Code.GameBase.NewGameConfig.SelectedGame, out SelectedGame);
 
         var title = "ساخت بازی ";
         title += SelectedGame.ToFarsi();
         PageTitle.text = title;
 
-        GameCountLabel.text = Code.GameBase.GameBase.NewGameConfig.GameCountTitle;
-        GameTypeLabel.text = Code.GameBase.GameBase.NewGameConfig.GameTypeTitle;
-        GameTimeLabel.text = Code.GameBase.GameBase.NewGameConfig.GameTimeTitle;
+        GameCountLabel.text = Code.GameBase.NewGameConfig.GameCountTitle;
+        GameTypeLabel.text = Code.GameBase.NewGameConfig.GameTypeTitle;
+        GameTimeLabel.text = Code.GameBase.NewGameConfig.GameTimeTitle;
 
         GameCountDropDown.options.Clear();
-        foreach (var e in Code.GameBase.GameBase.NewGameConfig.GameCountOptions)
+        foreach (var e in Code.GameBase.NewGameConfig.GameCountOptions)
             GameCountDropDown.options.Add(new Dropdown.OptionData(e.Text));
         GameCountDropDown.RefreshShownValue();
         GameType.options.Clear();
-        foreach (var e in Code.GameBase.GameBase.NewGameConfig.GameTypeOptions)
+        foreach (var e in Code.GameBase.NewGameConfig.GameTypeOptions)
             GameType.options.Add(new Dropdown.OptionData(e.Text));
         GameType.RefreshShownValue();
         GameTimeDropDown.options.Clear();
-        foreach (var e in Code.GameBase.GameBase.NewGameConfig.GameTimeOptions)
+        foreach (var e in Code.GameBase.NewGameConfig.GameTimeOptions)
             GameTimeDropDown.options.Add(new Dropdown.OptionData(e.Text));
         GameTimeDropDown.RefreshShownValue();
 
         // Selected indexes are assigned after the option lists are filled, since a Dropdown clamps
         // its value to the existing options.
-        GameCountDropDown.value = Code.GameBase.GameBase.NewGameConfig.SelectedGameCountOption;
-        GameType.value = Code.GameBase.GameBase.NewGameConfig.SelectedGameTypeOption;
-        GameTimeDropDown.value = Code.GameBase.GameBase.NewGameConfig.SelectedGameTimeOption;
+        GameCountDropDown.value = Code.GameBase.NewGameConfig.SelectedGameCountOption;
+        GameType.value = Code.GameBase.NewGameConfig.SelectedGameTypeOption;
+        GameTimeDropDown.value = Code.GameBase.NewGameConfig.SelectedGameTimeOption;
     }
 
     public void OnValueChanged(float newValue)
@@ -119,7 +118,7 @@ public class NewGameUi : MonoBehaviour
         }
         catch
         {
-            return Code.GameBase.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].MinPrice;
+            return Code.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].MinPrice;
         }
     }
 
@@ -142,7 +141,7 @@ public class NewGameUi : MonoBehaviour
     private long RoundToGamePriceStep(float floatValue)
     {
         var value = (int)floatValue;
-        var gamePriceStep = Code.GameBase.GameBase.NewGameConfig.GamePriceStep;
+        var gamePriceStep = Code.GameBase.NewGameConfig.GamePriceStep;
 
         return value % gamePriceStep != 0
             ? value - value % gamePriceStep
@@ -160,14 +159,14 @@ public class NewGameUi : MonoBehaviour
         var gameInfoRequest = new GameInfoModel
         {
             GameName = SelectedGame,
-            GameCount = Code.GameBase.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].Value,
-            GameTime = (GameTime)Code.GameBase.GameBase.NewGameConfig.GameTimeOptions[GameTimeDropDown.value].Value,
-            GameType = Code.GameBase.GameBase.NewGameConfig.GameTypeOptions[GameType.value].Value,
+            GameCount = Code.GameBase.NewGameConfig.GameCountOptions[GameCountDropDown.value].Value,
+            GameTime = (GameTime)Code.GameBase.NewGameConfig.GameTimeOptions[GameTimeDropDown.value].Value,
+            GameType = Code.GameBase.NewGameConfig.GameTypeOptions[GameType.value].Value,
             GamePrice = priceValue
         };
 
         writer.Put(gameInfoRequest);
 
-        Network.Instance.SendMessage(MessageTag.CreateNewGamePublic, writer);
+        Network.Instance.SendMessage(MessageTag.NewGame, writer);
     }
 }

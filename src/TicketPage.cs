@@ -34,7 +34,7 @@ public class TicketPage : MonoBehaviour
 		// Subscribing before the request means the reply cannot arrive unhandled; OnDisable
 		// removes this handler, so re-enabling never adds a second one.
 		Network.Instance.ServerIncomeMessageEvent += Listener_NetworkReceiveEvent;
-		Network.Instance.SendMessage(MessageTag.GetTicket, null);
+		Network.Instance.SendMessage(MessageTag.Ticket, null);
 
 		Answer.enabled = false;
 
@@ -130,6 +130,6 @@ public class TicketPage : MonoBehaviour
 		writer.Put(ReferenceItemDropdown.value >= 0 && ReferenceItemDropdown.value < referenceIds.Count 
 			? referenceIds[ReferenceItemDropdown.value] : 0L);
 
-		Network.Instance.SendMessage(MessageTag.SendTicket, writer);
+		Network.Instance.SendMessage(MessageTag.TicketSave, writer);
 	}
 }

@@ -1,6 +1,6 @@
 using System.Collections;
-using Code.NetworkMessages.FromClient;
 using LiteNetLib.Utils;
+using TelviTo.Models.NetworkModels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

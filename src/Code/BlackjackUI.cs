@@ -3,6 +3,7 @@ using TelviTo.Models.NetworkModels.Enums;
 using LiteNetLib;
 using LiteNetLib.Utils;
 using System;
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

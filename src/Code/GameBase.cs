@@ -55,11 +55,11 @@ namespace Code
 
         public static string AgentCode { get; set; }
 
-        public static Dictionary<Role, short> PlayerTotalWin { get; set; }
-        public static Dictionary<Role, short> PlayerWin { get; set; }
-        public static Dictionary<Role, long> PlayerUserId { get; set; }
-        public static Dictionary<Role, string> PlayerUsername { get; set; }
-        public static Dictionary<Role, int> PlayerAvatar { get; set; }
+        public static Dictionary<Role, short> PlayerTotalWin { get; set; } = new();
+        public static Dictionary<Role, short> PlayerWin { get; set; } = new();
+        public static Dictionary<Role, long> PlayerUserId { get; set; } = new();
+        public static Dictionary<Role, string> PlayerUsername { get; set; } = new();
+        public static Dictionary<Role, int> PlayerAvatar { get; set; } = new();
 
         /// <summary>
         /// Both throw if GameTime has no entry in the constant tables.
@@ -70,13 +70,13 @@ namespace Code
         public static bool IsGamePreview;
         public static bool IsWaiting;
 
-        public static Dictionary<Role, int> PlayerUsedFromTimeBank { get; set; }
+        public static Dictionary<Role, int> PlayerUsedFromTimeBank { get; set; } = new();
 
         public static int NextTrigger;
         public static DateTime SetTime;
 
         public static int OnlineCount;
-        public static string GameNews;
+        public static string GameNews = "";
         public static string UpdateLink;
         #region ProgressBars
 

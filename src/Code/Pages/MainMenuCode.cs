@@ -5,7 +5,6 @@ using LiteNetLib;
 using UnityEngine;
 using UnityEngine.UI;
 using UPersian.Components;
-using UPersian.Utils;
 
 namespace Code.Pages
 {
@@ -56,7 +55,7 @@ namespace Code.Pages
                 GameBase.GameNews = "";
             }
             //پیام کانال تلگرام
-            Network.Instance.SendMessage(MessageTag.GetTelegramMessages);
+            Network.Instance.SendMessage(MessageTag.Telegram);
         }
 
         private void OnDisable()

@@ -119,7 +119,7 @@ namespace Code.UI
             // The lookup happens only after the panel is active, since GameObject.Find skips
             // inactive objects.
             var inGameReadyText = FindComponent<RtlText>("InGameReadyText");
-            // The counter shows 3, 2, 1 at one-second steps, so ReadyForNextRound is sent about
+            // The counter shows 3, 2, 1 at one-second steps, so ReadyToPlay is sent about
             // three seconds after the panel appears.
             for (var i = 3; i > 0; i--)
             {
@@ -128,7 +128,7 @@ namespace Code.UI
             }
 
             inGameReadyText.text = "منتظر بازیکن دیگر...";
-            Network.Instance.SendMessage(MessageTag.ReadyForNextRound);
+            Network.Instance.SendMessage(MessageTag.ReadyToPlay);
             // The waiting text stays for three more seconds, and then the panel is hidden whether
             // or not the other player answered.
             for (var i = 3; i > 0; i--)
@@ -190,7 +190,7 @@ namespace Code.UI
             NetDataWriter writer = new NetDataWriter();
             // The server matches the session by the stored reconnect token.
             writer.Put(GameBase.ReconnectToken);
-            Network.Instance.SendMessage(MessageTag.ReconnectUser, writer);
+            Network.Instance.SendMessage(MessageTag.Reconnect, writer);
         }
 
         protected static void ShowResignDialog()
@@ -199,7 +199,7 @@ namespace Code.UI
             var dialog = ConfigureDialog("اعلام باخت", "آیا مطمئن هستید؟");
             ConfigureDialogButton(DialogObjectName.LeftButton, "بله", () =>
             {
-                Network.Instance.SendMessage(MessageTag.Resigned);
+                Network.Instance.SendMessage(MessageTag.ResignGame);
                 Destroy(dialog);
             });
             ConfigureDialogButton(DialogObjectName.RightButton, "خیر", () => Destroy(dialog));

@@ -2,7 +2,7 @@ namespace System.Collections
 {
     public static class Fa
     {
-        public static string NumberToMoney(decimal number)
+        public static string NumberToMoney(this decimal number)
         {
             if (number == 0)
                 return "0";

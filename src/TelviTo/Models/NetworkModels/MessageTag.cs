@@ -89,6 +89,7 @@ namespace TelviTo.Models.NetworkModels
         ShowEndGameResult = 74,
         OnlineListUpdate = 75,
         Reconnect = 76,
-        StressTest = 77
+        StressTest = 77,
+        LeaveGame = 78
     }
 }
