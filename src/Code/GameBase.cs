@@ -70,7 +70,7 @@ namespace Code
         public static bool IsGamePreview;
         public static bool IsWaiting;
 
-        public static Dictionary<Role, int> PlayerUsedFromTimeBank { get; set; } = new();
+        public static Dictionary<Role, int> PlayerUsedFromTimeBank { get; set; } = new() { { Role.Player1, 0 }, { Role.Player2, 0 } };
 
         public static int NextTrigger;
         public static DateTime SetTime;
@@ -102,9 +102,9 @@ namespace Code
             get
             {
                 float remain = GreenCircleRemainTime;
-                // remain is in ms and TimeCap presumably in seconds, so this yields a 0..1
-                // fraction; e.g. 6000 / 20 * 1000 = 0.3 expressed as 6000/20/1000.
-                if (remain > 0) return (float)((remain / TimeCap) * 1000.0f);
+                // remain is in ms and TimeCap in seconds, so this yields a 0..1 fraction; e.g.
+                // 6000 / 20 / 1000 = 0.3.
+                if (remain > 0) return (float)((remain / TimeCap) / 1000.0f);
                 else return 0;
             }
         }
@@ -125,7 +125,7 @@ namespace Code
         {
             float remain = RedCircleRemainTime(role);
             // Same scaling as GreenCircle but against the time-bank length.
-            if (remain > 0) return (float)((remain / TimeBank) * 1000.0f);
+            if (remain > 0) return (float)((remain / TimeBank) / 1000.0f);
             else return 0;
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (not Unity): UI controls and events.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -9,36 +10,40 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    /// <summary>
+    /// Listeners added while a scene is built stand for the ones wired in Unity's inspector: they
+    /// stay through RemoveAllListeners and run first.
+    /// </summary>
     public abstract class UnityEventBase
     {
+        private readonly List<(Delegate call, bool persistent)> calls = new List<(Delegate, bool)>();
+
+        protected void Add(Delegate call) => calls.Add((call, Engine.Building));
+        protected void Remove(Delegate call) => calls.RemoveAll(c => !c.persistent && Equals(c.call, call));
+        public void RemoveAllListeners() => calls.RemoveAll(c => !c.persistent);
+        protected IEnumerable<Delegate> Calls() => calls.OrderBy(c => !c.persistent).Select(c => c.call).ToList();
     }
 
     public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
 
         public void Invoke()
         {
-            foreach (var call in calls.ToList())
+            foreach (UnityAction call in Calls())
                 call();
         }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {
-            foreach (var call in calls.ToList())
+            foreach (UnityAction<T0> call in Calls())
                 call(arg0);
         }
     }
