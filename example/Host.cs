@@ -186,6 +186,7 @@ namespace Example
                 bead != null ? $"bead row {bead.Row} #{bead.Num} {bead.Color}" : null,
                 transform.GetComponent<highlight>() is highlight h ? $"highlight row {h.row} dice {string.Join(",", h.DiceNeed)}" : null,
                 transform.GetComponent<CardPack>() is CardPack p ? $"hand \"{p.handstr}\"" : null,
+                transform.GetComponent<Camera>() is Camera c ? $"camera size {c.orthographicSize:0.##}" : null,
             }.Where(part => part != null).ToList();
             if (parts.Count > 0)
                 text.AppendLine(path + ": " + string.Join("; ", parts));

@@ -54,6 +54,7 @@ namespace GameServer
         private readonly System.Random random = new System.Random();
         private long nextId = 1000;
         private volatile bool running = true;
+        private Thread poller;
 
         public Server()
         {
@@ -87,7 +88,7 @@ namespace GameServer
         {
             manager.Start(IPAddress.Loopback, IPAddress.IPv6None, port);
             Print($"listening on 127.0.0.1:{port}");
-            new Thread(() =>
+            poller = new Thread(() =>
             {
                 while (running)
                 {
@@ -96,10 +97,18 @@ namespace GameServer
                     Thread.Sleep(5);
                 }
                 manager.Stop();
-            }) { IsBackground = true }.Start();
+            }) { IsBackground = true };
+            poller.Start();
         }
 
-        public void Stop() => running = false;
+        /// <summary>
+        /// Returns once the port is closed.
+        /// </summary>
+        public void Stop()
+        {
+            running = false;
+            poller.Join();
+        }
 
         private IEnumerable<Session> Online => sessions.Values.Where(s => s.Account != null);
 
