@@ -111,6 +111,8 @@ namespace AceGame.Tests
             h.See("DialogTitle: \"آپدیت\"", "DialogMessage: \"A new version is out\"");
             h.Do("click DialogLeftButton");
             h.Heard("open: https://example.com/app");
+            h.Server("room hana Login");
+            h.See("scene Login");
         }
 
         [Fact]

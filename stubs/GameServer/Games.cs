@@ -150,7 +150,7 @@ namespace GameServer
                     Move(game, reader);
                     break;
                 case MessageTag.Undo:
-                    if (game?.Board == null || !game.Board.UndoMove())
+                    if (!onTurn || game.Board == null || !game.Board.UndoMove())
                         break;
                     SendAll(game, MessageTag.Undo);
                     break;

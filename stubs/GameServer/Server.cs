@@ -16,7 +16,7 @@ namespace GameServer
     public class Account
     {
         public long UserId;
-        public string Name, Password, Pin = "", Token, AdminMessage = "";
+        public string Name, Password, Pin = "", Token;
         public long Balance = 1000000;
         public int Avatar;
         public ProfileModel Profile = new ProfileModel();
@@ -324,7 +324,6 @@ namespace GameServer
                     break;
                 case MessageTag.BackLink:
                     Print($"{account.Name} read the admin message ({reader.GetString()})");
-                    account.AdminMessage = "";
                     break;
                 default:
                     HandleGame(session, account, tag, reader);
@@ -359,7 +358,6 @@ namespace GameServer
                         Say(session, text);
                         break;
                     case "admin":
-                        account.AdminMessage = text;
                         SendMainMenu(account, text);
                         break;
                     case "room":

@@ -48,20 +48,13 @@ namespace UnityEngine
             return (T)Clone(original, position, rotation);
         }
 
+        /// <summary>
+        /// Destroys a game object with its children: OnDisable, then OnDestroy.
+        /// </summary>
         public static void Destroy(Object target)
         {
-            if (target is null || target.Destroyed)
+            if (!(target is GameObject gameObject) || gameObject.Destroyed)
                 return;
-            var gameObject = target as GameObject ?? (target as Component)?.gameObject;
-            if (target is Component component && !(target is Transform))
-            {
-                (component as MonoBehaviour)?.TurnOff();
-                if ((component as MonoBehaviour)?.Awoken == true)
-                    Engine.Call(component, "OnDestroy");
-                component.Destroyed = true;
-                gameObject.Components.Remove(component);
-                return;
-            }
             if (gameObject.activeInHierarchy && !gameObject.Template)
                 Engine.Deactivate(gameObject);
             DestroyTree(gameObject);
