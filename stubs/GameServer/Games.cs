@@ -457,13 +457,14 @@ namespace GameServer
         #region Hokm
 
         /// <summary>
-        /// The hakem and the game's type, then the chosen hokm and the rounds won once there is one.
+        /// To one receiver the hakem and the game's type, then, as to everyone once it is chosen,
+        /// the hokm and the rounds won.
         /// </summary>
         private void SendHokm(Game game, Account receiver)
         {
             foreach (var account in receiver == null ? game.Everyone.ToList() : new List<Account> { receiver })
             {
-                if (receiver != null || game.Hokm == Hokm.NotSet)
+                if (receiver != null)
                     Send(account, MessageTag.SelectHakem, w =>
                     {
                         w.Put((short)game.Hakem);
