@@ -41,9 +41,9 @@ namespace AceGame.Tests
         public readonly ConcurrentQueue<string> ServerLines = new ConcurrentQueue<string>();
         public readonly int Port;
 
-        public Harness(bool withServer = true)
+        public Harness(bool withServer = true, int port = 0)
         {
-            Port = FreePort();
+            Port = port == 0 ? FreePort() : port;
             if (withServer)
                 StartServer();
             Restart();
@@ -133,7 +133,7 @@ namespace AceGame.Tests
 
         public void Login(string user, string password = "pw")
         {
-            See("scene Login", "LoadLogin/Username");
+            See("scene Login", "LoadLogin/Username", "LoginButtonText: \"ورود\"");
             Do("type Username " + user, "type Password " + password, "click LoginButton");
             See("scene MainMenu", $"Canvas/Username: \"{user}\"");
         }

@@ -360,16 +360,32 @@ namespace AceGame.Tests
         }
 
         [Fact]
-        public void Hokm_shows_the_hakem_and_its_hokm_choice()
+        public void Hokm_shows_the_hakem_its_hokm_choice_and_the_rounds_won()
         {
             using var h = new Harness();
-            var other = Match(h, "pia", "Hokm", type: (int)HokmType.WithNaras);
+            using var second = new Harness(withServer: false, port: h.Port);
+            second.Login("pia2");
+            h.Login("pia");
+            h.Do("click CreateGameButton", "click NewHokm");
+            h.See("Canvas/CreateGamePage/CreateButton");
+            h.Do($"pick GameType {(int)HokmType.WithNaras}", "click CreateButton");
+            h.See("Canvas/CancelGameButton");
+            second.Do("click SearchButton", "click SearchGameButton");
+            h.See("Canvas/ReadyPanel/ReadyOkButt");
+            h.Do("click ReadyOkButt");
+            second.See("scene Hokm");
+            second.Until(() => h.ServerGot("pia2", MessageTag.ReadyToPlay), "the second player ready");
             h.See("Canvas/SelHokmPanel/HokmSelectPanel/Hearts", "HokmSelectPanel/NarasPanel/AsSaras", "Canvas/MyHakem: image", "Canvas/MyWins: hand \"\"");
             Assert.DoesNotContain("Canvas/OppHakem: image", h.Show());
+            second.See("Canvas/OppHakem: image");
+            Assert.DoesNotContain("HokmSelectPanel", second.Show());
             h.Do("click Hearts");
-            Assert.Equal((short)Hokm.Hearts, h.Await(other, MessageTag.SelectHokm).GetShort());
-            h.Await(other, MessageTag.RoundInfo);
             h.Gone("HokmSelectPanel");
+            h.Until(() => h.ServerLines.Contains("send pia2 RoundInfo"), "the hokm sent to the second player");
+
+            h.Server("round pia 2 1");
+            h.See("Canvas/MyWins: hand \"BB-BB\"", "Canvas/MyWinsLabel: \"2\"", "Canvas/OppWins: hand \"BB\"", "Canvas/OppWinsLabel: \"1\"");
+            second.See("Canvas/MyWins: hand \"BB\"", "Canvas/MyWinsLabel: \"1\"", "Canvas/OppWins: hand \"BB-BB\"", "Canvas/OppWinsLabel: \"2\"");
         }
 
         [Fact]

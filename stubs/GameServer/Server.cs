@@ -332,14 +332,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Server-side input: say, admin, room, update, answer and drop, each naming a user.
+        /// Server-side input: say, admin, room, update, answer, drop and round, each naming a user.
         /// </summary>
         public void Command(string line)
         {
             var words = line.Trim().Split(' ', 3);
             if (words.Length < 2)
             {
-                Print("commands: say USER TEXT, admin USER TEXT, room USER ROOM, update USER LINK TEXT, answer USER TEXT, drop USER");
+                Print("commands: say USER TEXT, admin USER TEXT, room USER ROOM, update USER LINK TEXT, answer USER TEXT, drop USER, round USER P1WINS P2WINS");
                 return;
             }
             var text = words.Length > 2 ? words[2] : "";
@@ -378,6 +378,21 @@ namespace GameServer
                         break;
                     case "drop":
                         session.Peer.Disconnect();
+                        break;
+                    case "round":
+                        var game = GameOf(account);
+                        if (game == null || game.Info.GameName != GameName.Hokm)
+                        {
+                            Print($"{words[1]} is in no hokm game");
+                            break;
+                        }
+                        var wins = text.Split(' ');
+                        foreach (var receiver in game.Everyone.ToList())
+                            Send(receiver, MessageTag.RoundInfo, w =>
+                            {
+                                w.Put(short.Parse(wins[0]));
+                                w.Put(short.Parse(wins[1]));
+                            });
                         break;
                     default:
                         Print($"unknown command: {words[0]}");
