@@ -218,16 +218,24 @@ namespace AceGame.Tests
         }
 
         /// <summary>
-        /// The client creates a game of that kind, a second player joins it, and both get ready.
+        /// The client logs in and creates a game of that kind, which then waits for a player.
         /// </summary>
-        private static Peer Match(Harness h, string me, string game, int type = 0)
+        private static void Create(Harness h, string me, string game, int type)
         {
             h.Login(me);
-            var other = h.Join(me + "2");
             h.Do("click CreateGameButton", "click New" + game);
             h.See("Canvas/CreateGamePage/CreateButton");
             h.Do($"pick GameType {type}", "click CreateButton");
             h.See("Canvas/CancelGameButton");
+        }
+
+        /// <summary>
+        /// The client creates a game of that kind, a second player joins it, and both get ready.
+        /// </summary>
+        private static Peer Match(Harness h, string me, string game, int type = 0)
+        {
+            Create(h, me, game, type);
+            var other = h.Join(me + "2");
             other.Send(MessageTag.SearchGame);
             h.See("Canvas/ReadyPanel/ReadyOkButt");
             h.Do("click ReadyOkButt");
@@ -365,11 +373,7 @@ namespace AceGame.Tests
             using var h = new Harness();
             using var second = new Harness(withServer: false, port: h.Port);
             second.Login("pia2");
-            h.Login("pia");
-            h.Do("click CreateGameButton", "click NewHokm");
-            h.See("Canvas/CreateGamePage/CreateButton");
-            h.Do($"pick GameType {(int)HokmType.WithNaras}", "click CreateButton");
-            h.See("Canvas/CancelGameButton");
+            Create(h, "pia", "Hokm", (int)HokmType.WithNaras);
             second.Do("click SearchButton", "click SearchGameButton");
             h.See("Canvas/ReadyPanel/ReadyOkButt");
             h.Do("click ReadyOkButt");
