@@ -473,13 +473,18 @@ namespace GameServer
                 if (game.Hokm == Hokm.NotSet)
                     continue;
                 Send(account, MessageTag.SelectHokm, w => w.Put((short)game.Hokm));
-                Send(account, MessageTag.RoundInfo, w =>
-                {
-                    w.Put((short)0);
-                    w.Put((short)0);
-                });
+                SendRounds(account, 0, 0);
             }
         }
+
+        /// <summary>
+        /// The rounds each player has won, as the client reads them.
+        /// </summary>
+        private void SendRounds(Account account, short p1Wins, short p2Wins) => Send(account, MessageTag.RoundInfo, w =>
+        {
+            w.Put(p1Wins);
+            w.Put(p2Wins);
+        });
 
         #endregion
     }

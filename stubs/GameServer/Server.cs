@@ -386,13 +386,9 @@ namespace GameServer
                             Print($"{words[1]} is in no hokm game");
                             break;
                         }
-                        var wins = text.Split(' ');
+                        var wins = text.Split(' ').Select(short.Parse).ToArray();
                         foreach (var receiver in game.Everyone.ToList())
-                            Send(receiver, MessageTag.RoundInfo, w =>
-                            {
-                                w.Put(short.Parse(wins[0]));
-                                w.Put(short.Parse(wins[1]));
-                            });
+                            SendRounds(receiver, wins[0], wins[1]);
                         break;
                     default:
                         Print($"unknown command: {words[0]}");
