@@ -184,7 +184,8 @@ public class LoadLogin : GameMonoBehaviour
 
 
         PlayerPrefs.SetString("username", user);
-        PlayerPrefs.SetString("password", pass);
+        // The password is not kept on the device; one saved by an earlier version is removed.
+        PlayerPrefs.DeleteKey("password");
         PlayerPrefs.Save();
 
         var netDataWriter = new NetDataWriter();

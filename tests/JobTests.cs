@@ -33,7 +33,7 @@ namespace AceGame.Tests
                 Assert.Contains(h.ServerLines, l => l == "send dana Login");
 
                 h.Restart();
-                h.See("scene Login", "LoadLogin/Username: input \"dana\"", "LoadLogin/Password: input \"secret\"");
+                h.See("scene Login", "LoadLogin/Username: input \"dana\"", "LoadLogin/Password: input \"\"");
                 h.Do("type Password ", "click LoginButton");
                 h.Until(() => h.ServerLines.Any(l => l.StartsWith("send #") && l.EndsWith(" Login")), "the refusal");
                 h.See("scene Login", "LoadLogin/Username: input \"dana\" read-only", "LoadLogin/LoginButton/LoginButtonText: \"ورود\"");

@@ -100,6 +100,8 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => Values[key] = value;
 
+        public static void DeleteKey(string key) => Values.Remove(key);
+
         public static void Save()
         {
             File.WriteAllLines(Engine.PrefsFile, Values.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value)));
