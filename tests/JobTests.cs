@@ -82,6 +82,10 @@ namespace AceGame.Tests
             h.See("Canvas/OnlineCount: \"آنلاین: 2\"");
             h.Do("click OnlineListButton");
             h.See("Canvas/OnlineList/OnlineSample(Clone): \"fred\"", "Canvas/OnlineList/OnlineSample(Clone): \"gina\"");
+            h.Join("hal");
+            h.Do("click OnlineListButton");
+            h.See("Canvas/OnlineList/OnlineSample(Clone): \"hal\"");
+            Assert.DoesNotContain("\nOnlineSample(Clone)", h.Show());
 
             h.Server("admin fred Server maintenance tonight");
             h.See("AdminMSG(Clone)/AdminMsgText: \"Server maintenance tonight\"");

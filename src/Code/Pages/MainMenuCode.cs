@@ -74,7 +74,10 @@ namespace Code.Pages
                     break;
                 case MessageTag.OnlineList:
                     onlineList.SetActive(true);
-                    // Earlier entries are detached from the list before the new names are added.
+                    // Earlier entries are destroyed and detached from the list before the new names
+                    // are added.
+                    for (var i = onlineList.transform.childCount - 1; i >= 0; i--)
+                        Destroy(onlineList.transform.GetChild(i).gameObject);
                     onlineList.transform.DetachChildren();
                     var users = reader.GetStringArray();
                     foreach (var user in users)
