@@ -33,6 +33,12 @@ public class UpdateSearchResultsButton : MonoBehaviour
     private void OnEnable()
     {
         GetComponent<Button>().onClick.AddListener(TaskOnClick);
+        // A disable stops ChangeButtonState midway, so a refresh cut short is given its end here.
+        if (button != null && !button.interactable)
+        {
+            button.GetComponentInChildren<RtlText>().text = "بروزرسانی";
+            button.interactable = true;
+        }
     }
 
     /// <summary>

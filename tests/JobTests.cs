@@ -200,6 +200,8 @@ namespace AceGame.Tests
 
             h.Do("click SearchButton", "click RefreshButton");
             h.See("Canvas/SearchPage/RefreshButton/RefreshButtonText: \"بروزرسانی انجام شد\"");
+            h.Do("click SearchGameExitButton", "click SearchButton");
+            h.See("Canvas/SearchPage/RefreshButton/RefreshButtonText: \"بروزرسانی\"");
             h.Do("click SearchGameButton");
             h.See("Canvas/ReadyPanel/ReadySingleCancelButt");
             Assert.DoesNotContain("ReadyOkButt", h.Show());
