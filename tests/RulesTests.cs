@@ -143,14 +143,16 @@ namespace AceGame.Tests
         }
 
         [Fact]
-        public void A_new_game_config_sends_a_selected_index_only_inside_its_list()
+        public void A_new_game_config_sends_a_selected_index_only_when_its_list_has_options()
         {
-            var config = new NewGameConfig { SelectedGame = "Hokm", SelectedGameCountOption = 1, SelectedGameTimeOption = 2, GamePrice = 30000, GamePriceMax = 900000, GamePriceMin = 20000, GamePriceStep = 5000 };
+            var config = new NewGameConfig { SelectedGame = "Hokm", SelectedGameCountOption = 1, SelectedGameTypeOption = -1, SelectedGameTimeOption = 2, GamePrice = 30000, GamePriceMax = 900000, GamePriceMin = 20000, GamePriceStep = 5000 };
             config.GameCountOptions.Add(new DropdownOption { Text = "1", Value = 1, MinPrice = 10000 });
             config.GameCountOptions.Add(new DropdownOption { Text = "3", Value = 3, MinPrice = 30000 });
+            config.GameTypeOptions.Add(new DropdownOption { Text = "Normal", Value = 0 });
 
             var copy = RoundTrip(config);
             Assert.Equal(1, copy.SelectedGameCountOption);
+            Assert.Equal(-1, copy.SelectedGameTypeOption);
             // The time list is empty, so its index 2 is not sent and the price fields still line up.
             Assert.Equal(0, copy.SelectedGameTimeOption);
             Assert.Equal((30000L, 900000, 20000, 5000), (copy.GamePrice, copy.GamePriceMax, copy.GamePriceMin, copy.GamePriceStep));

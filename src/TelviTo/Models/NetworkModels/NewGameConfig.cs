@@ -54,9 +54,7 @@ namespace TelviTo.Models.NetworkModels
             for (var i = 0; i < gameTimeOptionsLength; i++)
                 GameTimeOptions.Add(e.Get(() => new DropdownOption()));
 
-            // A selected index is read only when its list is non-empty, matching a writer that
-            // wrote one; if the writer skipped an out-of-range index for a non-empty list, every
-            // later field is misread.
+            // A selected index is read only when its list is non-empty, matching the writer.
             if (gameCountOptionsLength > 0)
                 SelectedGameCountOption = e.GetInt();
             if (gameTypeOptionsLength > 0)
@@ -92,13 +90,13 @@ namespace TelviTo.Models.NetworkModels
             foreach (var gameListOption in GameTimeOptions)
                 e.Put(gameListOption);
 
-            // The index is written only when it lies inside its list, e.g. 2 for a list of 3; -1
-            // or 3 writes nothing.
-            if(SelectedGameCountOption >= 0 && SelectedGameCountOption < GameCountOptions.Count)
+            // The index is written whenever its list is non-empty, as Deserialize reads it, even
+            // when it is -1 or past the end.
+            if(GameCountOptions.Count > 0)
                 e.Put(SelectedGameCountOption);
-            if(SelectedGameTypeOption >= 0 && SelectedGameTypeOption < GameTypeOptions.Count)
+            if(GameTypeOptions.Count > 0)
                 e.Put(SelectedGameTypeOption);
-            if(SelectedGameTimeOption >= 0 && SelectedGameTimeOption < GameTimeOptions.Count)
+            if(GameTimeOptions.Count > 0)
                 e.Put(SelectedGameTimeOption);
 
             e.Put(GamePrice);
