@@ -57,8 +57,8 @@ public class MovePacket : List<SingleMove>, INetSerializable
     /// <param name="dice"></param>
     public void Add(int from, int to, ushort dice)
     {
-        // Only this overload skips exact repeats; the base List Add used by the constructor and
-        // Deserialize does not.
+        // Only this overload skips exact repeats; the base List Add used by the constructor,
+        // Deserialize and Clone does not.
         var duplicate = this.Any(s => s.From == from && s.To == to && s.Dice == dice);
         if(!duplicate)
         {
@@ -106,8 +106,8 @@ public class MovePacket : List<SingleMove>, INetSerializable
         var packet = new MovePacket();
         foreach(var move in this)
         {
-            // Goes through the de-duplicating Add, so exact repeats are not copied.
-            packet.Add(move.From, move.To, move.Dice);
+            // Copies each move as it is, repeats included, past the de-duplicating Add.
+            packet.Add(new SingleMove { From = move.From, To = move.To, Dice = move.Dice });
         }
         return packet;
     }

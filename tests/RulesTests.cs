@@ -63,6 +63,10 @@ namespace AceGame.Tests
             Assert.Equal(6, Assert.Single(moved).End);
             Assert.Equal(1, logic.Beads.GameRows[6].Count);
             Assert.Equal(new ushort[] { 2 }, logic.Dice.Availables);
+
+            // Two beads moved from one point with the same die are two equal moves in one packet.
+            var twoBeads = new MovePacket { new SingleMove { From = 0, To = 2, Dice = 2 }, new SingleMove { From = 0, To = 2, Dice = 2 } };
+            Assert.Equal(2, twoBeads.Clone().Count);
         }
 
         [Fact]
