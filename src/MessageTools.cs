@@ -24,7 +24,8 @@ public class MessageTools : GameMonoBehaviour
                         ShowAreYouSureDialog("آیا مطمئنید؟",
                             "شما می‌خواهید کارت بگیرید؟", () =>
                             {
-                                Network.Instance.SendMessage(Tag, null);
+                                netDataWriter.Put(Code.BlackjackUI.MyHandValue);
+                                Network.Instance.SendMessage(Tag, netDataWriter);
                             });
                         return;
                     }
@@ -39,6 +40,7 @@ public class MessageTools : GameMonoBehaviour
                         ShowAreYouSureDialog("آیا مطمئنید؟",
                             "شما می‌خواهید کارت نگیرید؟", () =>
                             {
+                                Code.BlackjackUI.DealerSetTime = System.DateTime.UtcNow;
                                 Network.Instance.SendMessage(Tag, null);
                             });
                         return;
