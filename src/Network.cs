@@ -239,7 +239,7 @@ public class Network : GameBase
         var writer = new NetDataWriter();
         writer.Put((ushort)messageTag);
         if (data != null)
-            writer.Put(data.Data);
+            writer.Put(data.Data, 0, data.Length);
         _server.Send(writer, DeliveryMethod.ReliableOrdered);
     }
 

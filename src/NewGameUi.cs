@@ -111,7 +111,7 @@ public class NewGameUi : MonoBehaviour
             if (price.EndsWith('k'))
             {
                 price = price[..^1];
-                return Convert.ToInt32(price) * 1000;
+                return checked(Convert.ToInt32(price) * 1000);
             }
 
             return Convert.ToInt32(price);

@@ -96,8 +96,9 @@ namespace Code.Pages
 
         public void ReConnect()
         {
-            StartConnectRoutine();
+            // Set first, since the routine reads it as soon as it starts.
             retryInterval = 1;
+            StartConnectRoutine();
         }
 
         private void UpdateButtonText(string text)

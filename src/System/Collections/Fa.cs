@@ -56,8 +56,8 @@ namespace System.Collections
                 };
             }
 
-            // Drops a trailing zero and point, so 25.0 prints as 25K.
-            string suffixedNumber = wideNumber.ToString($"F{GetDecimalPlaces(wideNumber)}").TrimEnd('0').TrimEnd('.');
+            // Drops a trailing zero and the culture's decimal separator, so 25.0 prints as 25K.
+            string suffixedNumber = wideNumber.ToString($"F{GetDecimalPlaces(wideNumber)}").TrimEnd('0').TrimEnd(Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator.ToCharArray());
 
             return minusSign + suffixedNumber + suffix;
         }

@@ -91,7 +91,7 @@ namespace TelviTo.Models.NetworkModels
                     sb.Append("[");
                     foreach (var arrayElement in item as IEnumerable)
                     {
-                        sb.Append(arrayElement.ToString());
+                        sb.Append(arrayElement?.ToString() ?? "NULL");
                         sb.Append(", ");
                     }
                     // Only strips the trailing ", " left by the last element; an empty array
