@@ -16,7 +16,7 @@ public class AvatarSelector : MonoBehaviour
         GameBase.MyAvatar = num;
         var writer = new NetDataWriter();
         writer.Put(this.num);
-        Network.Instance.SendMessage((TelviTo.Models.NetworkModels.MessageTag)15, writer);
+        Network.Instance.SendMessage(TelviTo.Models.NetworkModels.MessageTag.SaveAvatar, writer);
 
     }
 

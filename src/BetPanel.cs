@@ -86,11 +86,11 @@ public class BetPanel : GameMonoBehaviour
         if (BlackjackUI.MyHandValue >= 19)
         {
             ShowAreYouSureDialog("آیا مطمئنید؟", "شما می‌خواهید کارت بگیرید؟",
-                () => { Network.Instance.SendMessage((MessageTag) 69, packet); });
+                () => { Network.Instance.SendMessage(MessageTag.Bet, packet); });
         }
         else
         {
-            Network.Instance.SendMessage((MessageTag) 69, packet);
+            Network.Instance.SendMessage(MessageTag.Bet, packet);
         }
     }
 }
