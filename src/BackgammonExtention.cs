@@ -30,8 +30,8 @@ public static class BackgammonExtention
             return_value = row.RowIndex + dice;
             // Only an exact landing one past the last row maps to 30; overshooting, for example 22
             // + 5 = 27, is returned unchanged and fails IsValidGameRow.
-            if (return_value == 24)
-                return_value = 30;
+            if (return_value == NetworkConstants.BACKGAMMON_ROWS_COUNT)
+                return_value = NetworkConstants.BACKGAMMON_OUT_ROW_WHITE;
         }
 
         // Black bead destination calculation
@@ -42,7 +42,7 @@ public static class BackgammonExtention
             // Only an exact landing one before row 0 maps to 31; for example 2 - 4 = -2 is
             // returned as is.
             if (return_value == -1)
-                return_value = 31;
+                return_value = NetworkConstants.BACKGAMMON_OUT_ROW_BLACK;
         }
 
         return return_value;
@@ -54,7 +54,7 @@ public static class BackgammonExtention
     /// </summary>
     /// <param name="target">The target row index.</param>
     /// <returns>True if the index is a valid game row, false otherwise.</returns>
-    public static bool IsValidGameRow(this int target) => target >= 0 && target < 24;
+    public static bool IsValidGameRow(this int target) => target >= 0 && target < NetworkConstants.BACKGAMMON_ROWS_COUNT;
 
     /// <summary>
     /// Checks if the given nullable target row index is a valid game row.
@@ -73,7 +73,7 @@ public static class BackgammonExtention
     {
         // With no block given, the whole board of rows 0 to 23 counts as one block.
         if (blockNumber == null)
-            return (row >= 0 && row < 24);
+            return (row >= 0 && row < NetworkConstants.BACKGAMMON_ROWS_COUNT);
 
         switch (blockNumber)
         {
@@ -99,7 +99,7 @@ public static class BackgammonExtention
     /// </summary>
     /// <param name="row">The row index to check.</param>
     /// <returns>True if the row is in the wait rows, false otherwise.</returns>
-    public static bool IsInWaitRow(this int row) => row == -30 || row == -31;
+    public static bool IsInWaitRow(this int row) => row == NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE || row == NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK;
 
     /// <summary>
     /// Determines if a specific bead color has any waiting beads in the wait rows.
@@ -120,7 +120,7 @@ public static class BackgammonExtention
         // Black scans rows 6 to 23 and White rows 0 to 17, so each color skips six rows at one end
         // of the board.
         var lowerIndex = color == BeadColor.Black ? 6 : 0;  // Black starts from row 6, White starts from row 0
-        var upperIndex = color == BeadColor.Black ? 24 : 18; // Exclusive upper bound of the rows to check
+        var upperIndex = color == BeadColor.Black ? NetworkConstants.BACKGAMMON_ROWS_COUNT : 18; // Exclusive upper bound of the rows to check
 
         // Iterate through the rows to check for beads of the specified color
         for (int i = upperIndex; i-- > lowerIndex;)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Assets.Code.Backgammon;
+using TelviTo.Models.NetworkModels.Enums;
 
 /// <summary>
 /// Board piece that tracks its point (Row) and stack slot (Num), glides toward that slot each frame
@@ -79,7 +80,7 @@ public class BeadCode : MonoBehaviour
         {
             // Only the player's own pieces on their turn react, and rows 30 and 31 are excluded
             // from selection.
-            if (BackGammon.gameLogic.TurnColor == BackGammon.MyColor && BackGammon.MyColor == Color && Row != 31 && Row != 30)
+            if (BackGammon.gameLogic.TurnColor == BackGammon.MyColor && BackGammon.MyColor == Color && Row != NetworkConstants.BACKGAMMON_OUT_ROW_BLACK && Row != NetworkConstants.BACKGAMMON_OUT_ROW_WHITE)
             {
                 var bead = this.gameObject.GetComponent<BeadCode>();
                 //if it is owner bead and it is my color

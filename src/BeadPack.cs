@@ -75,11 +75,11 @@ public class BeadPack : INetSerializable
         var gameRows = string.Join(", ", GameRows.Select(row => $"RowIndex: {row.RowIndex}, Count: {row.Count}, Color: {row.Color}"));
 
         // These indices repeat the fixed ones set in SetupEmptyBoard and matched in GameRow.
-        var waitRowWhite = $"RowIndex: {-30}, Count: {WaitRow[BeadColor.White].Count}";
-        var waitRowBlack = $"RowIndex: {-31}, Count: {WaitRow[BeadColor.Black].Count}";
+        var waitRowWhite = $"RowIndex: {NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE}, Count: {WaitRow[BeadColor.White].Count}";
+        var waitRowBlack = $"RowIndex: {NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK}, Count: {WaitRow[BeadColor.Black].Count}";
 
-        var outRowWhite = $"RowIndex: {30}, Count: {OutRow[BeadColor.White].Count}";
-        var outRowBlack = $"RowIndex: {31}, Count: {OutRow[BeadColor.Black].Count}";
+        var outRowWhite = $"RowIndex: {NetworkConstants.BACKGAMMON_OUT_ROW_WHITE}, Count: {OutRow[BeadColor.White].Count}";
+        var outRowBlack = $"RowIndex: {NetworkConstants.BACKGAMMON_OUT_ROW_BLACK}, Count: {OutRow[BeadColor.Black].Count}";
 
         return $"GameRows: [{gameRows}], WaitRowWhite: [{waitRowWhite}], WaitRowBlack: [{waitRowBlack}], OutRowWhite: [{outRowWhite}], OutRowBlack: [{outRowBlack}]";
     }
@@ -98,13 +98,13 @@ public class BeadPack : INetSerializable
         // bounds.
         switch (rowIndex)
         {
-            case -30:
+            case NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE:
                 return WaitRow[BeadColor.White];
-            case -31:
+            case NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK:
                 return WaitRow[BeadColor.Black];
-            case 30:
+            case NetworkConstants.BACKGAMMON_OUT_ROW_WHITE:
                 return OutRow[BeadColor.White];
-            case 31:
+            case NetworkConstants.BACKGAMMON_OUT_ROW_BLACK:
                 return OutRow[BeadColor.Black];
             default: 
                 return GameRows[rowIndex];
@@ -242,20 +242,20 @@ public class BeadPack : INetSerializable
     {
         GameRows.Clear();
         // RowIndex equals the list position, which the default branch of GameRow relies on.
-        for (short i = 0; i < 24; i++)
+        for (short i = 0; i < NetworkConstants.BACKGAMMON_ROWS_COUNT; i++)
         {
             GameRows.Add(new BeadRow { RowIndex = i});
         }
         // Replacing the dictionaries drops any earlier wait and out counts.
         WaitRow = new Dictionary<BeadColor, BeadRow>
         {
-            { BeadColor.White , new BeadRow{ RowIndex = -30 } },
-            { BeadColor.Black , new BeadRow{ RowIndex = -31 } }
+            { BeadColor.White , new BeadRow{ RowIndex = NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE } },
+            { BeadColor.Black , new BeadRow{ RowIndex = NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK } }
         };
         OutRow = new Dictionary<BeadColor, BeadRow>
         {
-            { BeadColor.White , new BeadRow{ RowIndex = 30 } },
-            { BeadColor.Black , new BeadRow{ RowIndex = 31 } }
+            { BeadColor.White , new BeadRow{ RowIndex = NetworkConstants.BACKGAMMON_OUT_ROW_WHITE } },
+            { BeadColor.Black , new BeadRow{ RowIndex = NetworkConstants.BACKGAMMON_OUT_ROW_BLACK } }
         };
     }
     #endregion

@@ -83,15 +83,15 @@ namespace Assets.Code.Backgammon
             // Look the anchors up again so positions are computed from the current scene's
             // objects.
             PreloadBeadPositions();
-            for (int rowNum = 0; rowNum < 24; rowNum++)
+            for (int rowNum = 0; rowNum < NetworkConstants.BACKGAMMON_ROWS_COUNT; rowNum++)
             {
                 var beadRow = BackGammon.gameLogic.Beads.GameRows[rowNum];
                 CreateBeadRow(rowNum, beadRow.Count, beadRow.Color);
             }
-            CreateBeadRow(-30, BackGammon.gameLogic.Beads.WaitRow[BeadColor.White].Count, BeadColor.White);
-            CreateBeadRow(-31, BackGammon.gameLogic.Beads.WaitRow[BeadColor.Black].Count, BeadColor.Black);
-            CreateBeadRow(30, BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count, BeadColor.White);
-            CreateBeadRow(31, BackGammon.gameLogic.Beads.OutRow[BeadColor.Black].Count, BeadColor.Black);
+            CreateBeadRow(NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE, BackGammon.gameLogic.Beads.WaitRow[BeadColor.White].Count, BeadColor.White);
+            CreateBeadRow(NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK, BackGammon.gameLogic.Beads.WaitRow[BeadColor.Black].Count, BeadColor.Black);
+            CreateBeadRow(NetworkConstants.BACKGAMMON_OUT_ROW_WHITE, BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count, BeadColor.White);
+            CreateBeadRow(NetworkConstants.BACKGAMMON_OUT_ROW_BLACK, BackGammon.gameLogic.Beads.OutRow[BeadColor.Black].Count, BeadColor.Black);
         }
 
         public static Vector2 HighlightRow(int rowNum)
@@ -102,22 +102,22 @@ namespace Assets.Code.Backgammon
             float j = (R1.position.x - R6.position.x) / 5;
             // This branch has no else, so the chain below still runs for 31. None of its
             // conditions match 31, so its result stays.
-            if (rowNum == 31)
+            if (rowNum == NetworkConstants.BACKGAMMON_OUT_ROW_BLACK)
             {
                 position = OutColumnDown.position;
                 position.y = -3.184f;
             }
-            if (rowNum == 30)
+            if (rowNum == NetworkConstants.BACKGAMMON_OUT_ROW_WHITE)
             {
                 position = OutColumnTop.position;
                 position.y = 3.15f;
 
             }
-            else if (rowNum == -31)
+            else if (rowNum == NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK)
             {
                 position = BlackWaitRow.position;
             }
-            else if (rowNum == -30)
+            else if (rowNum == NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE)
             {
                 position = WhiteWaitRow.position;
             }
@@ -198,7 +198,7 @@ namespace Assets.Code.Backgammon
             float tt;
             switch (rowNum)
             {
-                case 31:
+                case NetworkConstants.BACKGAMMON_OUT_ROW_BLACK:
                     // Out-row spacing depends on the bead count of that row's own color: black for
                     // 31, white for 30. Abs fixes the direction (31 stacks up, 30 down) whatever
                     // the sign of the Rend1→Rend1t gap. Wait rows use the signed value.
@@ -206,17 +206,17 @@ namespace Assets.Code.Backgammon
                     position = OutColumnDown.position;
                     position.y += num * (float)System.Math.Abs(tt);
                     break;
-                case 30:
+                case NetworkConstants.BACKGAMMON_OUT_ROW_WHITE:
                     tt = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count);
                     position = OutColumnTop.position;
                     position.y -= num * (float)System.Math.Abs(tt);
                     break;
-                case -31:
+                case NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK:
                     tt = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
                     position = BlackWaitRow.position;
                     position.y -= num * tt;
                     break;
-                case -30:
+                case NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE:
                     tt = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
                     position = WhiteWaitRow.position;
                     position.y += num * tt;
@@ -255,7 +255,7 @@ namespace Assets.Code.Backgammon
                         break;
                     }
 
-                    if (rowNum < 24)
+                    if (rowNum < NetworkConstants.BACKGAMMON_ROWS_COUNT)
                     {
                         position = R19.position;
                         position.x += j * (rowNum % 6);

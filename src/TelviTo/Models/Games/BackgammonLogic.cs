@@ -107,7 +107,7 @@ namespace TelviTo.Models.Games
                         int target = -1 + dice;
                         if (CanMove(target))
                         {
-                            availableRows.Add(new MovePacket(-30, target, dice));
+                            availableRows.Add(new MovePacket(NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE, target, dice));
                         }
                     }
                     break;
@@ -116,10 +116,10 @@ namespace TelviTo.Models.Games
                     foreach (ushort dice in Dice.Availables)
                     {
                         // Black enters from the waiting row -31; a die of 3 gives target 21.
-                        int target = 24 - dice;
+                        int target = NetworkConstants.BACKGAMMON_ROWS_COUNT - dice;
                         if (CanMove(target))
                         {
-                            availableRows.Add(new MovePacket(-31, target, dice));
+                            availableRows.Add(new MovePacket(NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK, target, dice));
                         }
                     }
                     break;
@@ -161,7 +161,7 @@ namespace TelviTo.Models.Games
                 // Black's home rows are 0..5 and White's are 18..23; i counts the distance from
                 // bearing off.
                 if (TurnColor == BeadColor.Black) row = -1 + i; 
-                if (TurnColor == BeadColor.White) row = 24 - i; 
+                if (TurnColor == BeadColor.White) row = NetworkConstants.BACKGAMMON_ROWS_COUNT - i; 
 
                 if (Beads.GameRows[row].Count > 0 && Beads.GameRows[row].Color == TurnColor)
                 {
@@ -219,13 +219,13 @@ namespace TelviTo.Models.Games
 
         private bool IsValidWaitingRow(int target)
         {
-            int[] validRows = { -31, -30 };
+            int[] validRows = { NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK, NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE };
             return validRows.Contains(target);
         }
 
         private bool IsValidOutRow(int target)
         {
-            int[] validOutRow = { 30, 31 };
+            int[] validOutRow = { NetworkConstants.BACKGAMMON_OUT_ROW_WHITE, NetworkConstants.BACKGAMMON_OUT_ROW_BLACK };
             return validOutRow.Contains(target);
         }
 
@@ -257,13 +257,13 @@ namespace TelviTo.Models.Games
 
             if (IsWhiteWaiting(tableState))
             {
-                availableOptions.AddRange(ShowAvailableOptionsForWaiting(-30));
+                availableOptions.AddRange(ShowAvailableOptionsForWaiting(NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE));
                 return availableOptions;
             }
 
             if (IsBlackWaiting(tableState))
             {
-                availableOptions.AddRange(ShowAvailableOptionsForWaiting(-31));
+                availableOptions.AddRange(ShowAvailableOptionsForWaiting(NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK));
                 return availableOptions;
             }
 
@@ -409,7 +409,7 @@ namespace TelviTo.Models.Games
             {
                 // A hit bead went to the opponent's waiting row; it is returned to the point it
                 // was hit on.
-                int sourceToMove = (Beads.GameRow(undoRow.From).Color == BeadColor.White ? -31 : -30);
+                int sourceToMove = (Beads.GameRow(undoRow.From).Color == BeadColor.White ? NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK : NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE);
                 TransferBead(sourceToMove, undoRow.To);
             }
             return true;
@@ -456,7 +456,7 @@ namespace TelviTo.Models.Games
                 // mover lands.
                 if (Beads.GameRow(target).Count == 1 && Beads.GameRow(target).Color != TurnColor)
                 {
-                    int transferTo = (Beads.GameRow(target).Color == BeadColor.White ? -30 : -31);
+                    int transferTo = (Beads.GameRow(target).Color == BeadColor.White ? NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE : NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK);
 
                     TransferBead(target, transferTo);
                     TransferBead(from, target);
