@@ -488,25 +488,25 @@ namespace TelviTo.Models.Games
         /// <summary>
         /// Field order must match Serialize exactly, or every later value reads the wrong bytes.
         /// </summary>
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            Beads = e.Get(() => new BeadPack());
-            Dice = e.Get(() => new DicePack());
-            Undo = e.Get(() => new UndoPack());
-            P1Color = (BeadColor)e.GetShort();
-            P2Color = (BeadColor)e.GetShort();
+            Beads = reader.Get(() => new BeadPack());
+            Dice = reader.Get(() => new DicePack());
+            Undo = reader.Get(() => new UndoPack());
+            P1Color = (BeadColor)reader.GetShort();
+            P2Color = (BeadColor)reader.GetShort();
             // Sets the backing field directly so receiving state does not clear the undo history
             // that was just read.
-            turnClr = (BeadColor)e.GetShort();
+            turnClr = (BeadColor)reader.GetShort();
         }
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(Beads);
-            e.Put(Dice);
-            e.Put(Undo);
-            e.Put((short)P1Color);
-            e.Put((short)P2Color);
-            e.Put((short)turnClr);
+            writer.Put(Beads);
+            writer.Put(Dice);
+            writer.Put(Undo);
+            writer.Put((short)P1Color);
+            writer.Put((short)P2Color);
+            writer.Put((short)turnClr);
         }
     }
 }

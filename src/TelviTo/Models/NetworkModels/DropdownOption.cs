@@ -11,18 +11,18 @@ namespace TelviTo.Models.NetworkModels
         public short Value { get; set; }
         public int MinPrice { get; set; }
 
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(Text);
-            e.Put(Value);
-            e.Put(MinPrice);
+            writer.Put(Text);
+            writer.Put(Value);
+            writer.Put(MinPrice);
         }
 
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            Text = e.GetString();
-            Value = e.GetShort();
-            MinPrice = e.GetInt();
+            Text = reader.GetString();
+            Value = reader.GetShort();
+            MinPrice = reader.GetInt();
         }
 
         public override string ToString()

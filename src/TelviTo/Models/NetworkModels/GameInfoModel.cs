@@ -19,32 +19,32 @@ namespace TelviTo.Models.NetworkModels
         public short GameCount { get; set; }
         public short GameType { get; set; }
 
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(UniqueId);
+            writer.Put(UniqueId);
             // Enums are sent as shorts, so enum values must fit in a short and stay numbered the
             // same on both sides.
-            e.Put((short)GameName);
-            e.Put((short)GameState);
-            e.Put((short)GameTime);
-            e.Put((short)GameWaitState);
-            e.Put(GamePrice);
-            e.Put(GameCount);
-            e.Put(GameType);
+            writer.Put((short)GameName);
+            writer.Put((short)GameState);
+            writer.Put((short)GameTime);
+            writer.Put((short)GameWaitState);
+            writer.Put(GamePrice);
+            writer.Put(GameCount);
+            writer.Put(GameType);
         }
 
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            UniqueId = e.GetString();
+            UniqueId = reader.GetString();
             // Names appear before state here although the properties are declared the other way
             // round; the wire order is what counts.
-            GameName = (GameName)e.GetShort();
-            GameState = (GameState)e.GetShort();
-            GameTime = (GameTime)e.GetShort();
-            GameWaitState = (GameWaitState)e.GetShort();
-            GamePrice = e.GetLong();
-            GameCount = e.GetShort();
-            GameType = e.GetShort();
+            GameName = (GameName)reader.GetShort();
+            GameState = (GameState)reader.GetShort();
+            GameTime = (GameTime)reader.GetShort();
+            GameWaitState = (GameWaitState)reader.GetShort();
+            GamePrice = reader.GetLong();
+            GameCount = reader.GetShort();
+            GameType = reader.GetShort();
         }
 
         public override string ToString()

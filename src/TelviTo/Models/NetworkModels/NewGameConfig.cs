@@ -32,77 +32,77 @@ namespace TelviTo.Models.NetworkModels
         public int GamePriceMin { get; set; } = 10000;
         public int GamePriceStep { get; set; } = 10000;
 
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            SelectedGame = e.GetString();
+            SelectedGame = reader.GetString();
 
-            GameCountTitle = e.GetString();
-            GameTypeTitle = e.GetString();
-            GameTimeTitle = e.GetString();
+            GameCountTitle = reader.GetString();
+            GameTypeTitle = reader.GetString();
+            GameTimeTitle = reader.GetString();
 
             // Each list is read as a count followed by that many options; a count of zero reads no
             // options.
-            var gameCountOptionsLength = e.GetInt();
+            var gameCountOptionsLength = reader.GetInt();
             for (var i = 0; i < gameCountOptionsLength; i++)
-                GameCountOptions.Add(e.Get(() => new DropdownOption()));
+                GameCountOptions.Add(reader.Get(() => new DropdownOption()));
             
-            var gameTypeOptionsLength = e.GetInt();
+            var gameTypeOptionsLength = reader.GetInt();
             for (var i = 0; i < gameTypeOptionsLength; i++)
-                GameTypeOptions.Add(e.Get(() => new DropdownOption()));
+                GameTypeOptions.Add(reader.Get(() => new DropdownOption()));
             
-            var gameTimeOptionsLength = e.GetInt();
+            var gameTimeOptionsLength = reader.GetInt();
             for (var i = 0; i < gameTimeOptionsLength; i++)
-                GameTimeOptions.Add(e.Get(() => new DropdownOption()));
+                GameTimeOptions.Add(reader.Get(() => new DropdownOption()));
 
             // A selected index is read only when its list is non-empty, matching the writer.
             if (gameCountOptionsLength > 0)
-                SelectedGameCountOption = e.GetInt();
+                SelectedGameCountOption = reader.GetInt();
             if (gameTypeOptionsLength > 0)
-                SelectedGameTypeOption = e.GetInt();
+                SelectedGameTypeOption = reader.GetInt();
             if (gameTimeOptionsLength > 0)
-                SelectedGameTimeOption = e.GetInt();
+                SelectedGameTimeOption = reader.GetInt();
 
             // Price is a long, but the max, min and step are ints, so they must be read with the
             // same widths they are written with.
-            GamePrice = e.GetLong();
-            GamePriceMax = e.GetInt();
-            GamePriceMin = e.GetInt();
-            GamePriceStep = e.GetInt();
+            GamePrice = reader.GetLong();
+            GamePriceMax = reader.GetInt();
+            GamePriceMin = reader.GetInt();
+            GamePriceStep = reader.GetInt();
         }
 
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(SelectedGame);
+            writer.Put(SelectedGame);
 
-            e.Put(GameCountTitle);
-            e.Put(GameTypeTitle);
-            e.Put(GameTimeTitle);
+            writer.Put(GameCountTitle);
+            writer.Put(GameTypeTitle);
+            writer.Put(GameTimeTitle);
 
-            e.Put(GameCountOptions.Count);
+            writer.Put(GameCountOptions.Count);
             foreach (var gameListOption in GameCountOptions)
-                e.Put(gameListOption);
+                writer.Put(gameListOption);
             
-            e.Put(GameTypeOptions.Count);
+            writer.Put(GameTypeOptions.Count);
             foreach (var gameListOption in GameTypeOptions)
-                e.Put(gameListOption);
+                writer.Put(gameListOption);
             
-            e.Put(GameTimeOptions.Count);
+            writer.Put(GameTimeOptions.Count);
             foreach (var gameListOption in GameTimeOptions)
-                e.Put(gameListOption);
+                writer.Put(gameListOption);
 
             // The index is written whenever its list is non-empty, as Deserialize reads it, even
             // when it is -1 or past the end.
             if(GameCountOptions.Count > 0)
-                e.Put(SelectedGameCountOption);
+                writer.Put(SelectedGameCountOption);
             if(GameTypeOptions.Count > 0)
-                e.Put(SelectedGameTypeOption);
+                writer.Put(SelectedGameTypeOption);
             if(GameTimeOptions.Count > 0)
-                e.Put(SelectedGameTimeOption);
+                writer.Put(SelectedGameTimeOption);
 
-            e.Put(GamePrice);
-            e.Put(GamePriceMax);
-            e.Put(GamePriceMin);
-            e.Put(GamePriceStep);
+            writer.Put(GamePrice);
+            writer.Put(GamePriceMax);
+            writer.Put(GamePriceMin);
+            writer.Put(GamePriceStep);
         }
 
         public override string ToString()

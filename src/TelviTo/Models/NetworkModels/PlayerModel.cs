@@ -11,18 +11,18 @@ namespace TelviTo.Models.NetworkModels
         public string Username { get; set; }
         public int Avatar { get; set; }
 
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(UserId);
-            e.Put(Username);
-            e.Put(Avatar);
+            writer.Put(UserId);
+            writer.Put(Username);
+            writer.Put(Avatar);
         }
 
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            UserId = e.GetLong();
-            Username = e.GetString();
-            Avatar = e.GetInt();
+            UserId = reader.GetLong();
+            Username = reader.GetString();
+            Avatar = reader.GetInt();
         }
 
         public override string ToString()

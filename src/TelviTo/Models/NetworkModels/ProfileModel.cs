@@ -36,47 +36,47 @@ namespace TelviTo.Models.NetworkModels
         /// Adding or reordering a field here needs the same change in Deserialize, or every later
         /// pair is misread.
         /// </summary>
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(Username);
-            e.Put(UsernameReadonly);
-            e.Put(CardHolderName);
-            e.Put(CardHolderNameReadonly);
-            e.Put(Email);
-            e.Put(EmailReadonly);
-            e.Put(Mobile);
-            e.Put(MobileReadonly);
-            e.Put(Shaba);
-            e.Put(ShabaReadonly);
-            e.Put(CardNumber);
-            e.Put(CardNumberReadonly);
-            e.Put(AccountNumber);
-            e.Put(AccountNumberReadonly);
-            e.Put(BankName);
-            e.Put(BankNameReadonly);
+            writer.Put(Username);
+            writer.Put(UsernameReadonly);
+            writer.Put(CardHolderName);
+            writer.Put(CardHolderNameReadonly);
+            writer.Put(Email);
+            writer.Put(EmailReadonly);
+            writer.Put(Mobile);
+            writer.Put(MobileReadonly);
+            writer.Put(Shaba);
+            writer.Put(ShabaReadonly);
+            writer.Put(CardNumber);
+            writer.Put(CardNumberReadonly);
+            writer.Put(AccountNumber);
+            writer.Put(AccountNumberReadonly);
+            writer.Put(BankName);
+            writer.Put(BankNameReadonly);
         }
 
         /// <summary>
         /// Reads strictly alternate GetString and GetBool, in the same order as Serialize.
         /// </summary>
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            Username = e.GetString();
-            UsernameReadonly = e.GetBool();
-            CardHolderName = e.GetString();
-            CardHolderNameReadonly = e.GetBool();
-            Email = e.GetString();
-            EmailReadonly = e.GetBool();
-            Mobile = e.GetString();
-            MobileReadonly = e.GetBool();
-            Shaba = e.GetString();
-            ShabaReadonly = e.GetBool();
-            CardNumber = e.GetString();
-            CardNumberReadonly = e.GetBool();
-            AccountNumber = e.GetString();
-            AccountNumberReadonly = e.GetBool();
-            BankName = e.GetString();
-            BankNameReadonly = e.GetBool();
+            Username = reader.GetString();
+            UsernameReadonly = reader.GetBool();
+            CardHolderName = reader.GetString();
+            CardHolderNameReadonly = reader.GetBool();
+            Email = reader.GetString();
+            EmailReadonly = reader.GetBool();
+            Mobile = reader.GetString();
+            MobileReadonly = reader.GetBool();
+            Shaba = reader.GetString();
+            ShabaReadonly = reader.GetBool();
+            CardNumber = reader.GetString();
+            CardNumberReadonly = reader.GetBool();
+            AccountNumber = reader.GetString();
+            AccountNumberReadonly = reader.GetBool();
+            BankName = reader.GetString();
+            BankNameReadonly = reader.GetBool();
         }
 
         /// <summary>

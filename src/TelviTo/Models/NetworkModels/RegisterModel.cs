@@ -14,25 +14,25 @@ namespace TelviTo.Models.NetworkModels
         public long ParentId { get; set; }
         public int AvatarId { get; set; }
 
-        public void Serialize(NetDataWriter e)
+        public void Serialize(NetDataWriter writer)
         {
-            e.Put(Username);
+            writer.Put(Username);
             // The password is written as a plain string field inside the packet.
-            e.Put(Password);
-            e.Put(Email);
-            e.Put(Mobile);
-            e.Put(ParentId);
-            e.Put(AvatarId);
+            writer.Put(Password);
+            writer.Put(Email);
+            writer.Put(Mobile);
+            writer.Put(ParentId);
+            writer.Put(AvatarId);
         }
 
-        public void Deserialize(NetDataReader e)
+        public void Deserialize(NetDataReader reader)
         {
-            Username = e.GetString();
-            Password = e.GetString();
-            Email = e.GetString();
-            Mobile = e.GetString();
-            ParentId = e.GetLong();
-            AvatarId = e.GetInt();
+            Username = reader.GetString();
+            Password = reader.GetString();
+            Email = reader.GetString();
+            Mobile = reader.GetString();
+            ParentId = reader.GetLong();
+            AvatarId = reader.GetInt();
         }
 
         /// <summary>
