@@ -73,8 +73,8 @@ public class BackGammon : GameBase
                 }
 
                 // Moves are applied only when Turn differs from MyRole, or in preview.
-                var isItMyTurn = Turn != MyRole || IsGamePreview;
-                if (movePackets.Any() & isItMyTurn)
+                var isRemoteMove = Turn != MyRole || IsGamePreview;
+                if (movePackets.Any() & isRemoteMove)
                     foreach (var movePacket in movePackets)
                         if (gameLogic.AvailableRows().Contains(movePacket.Start))
                         {
@@ -171,10 +171,10 @@ public class BackGammon : GameBase
 
     private void ShowDice(ushort[] dice)
     {
-        var wason = gameLogic.Dice.IsReadyToThrowDice;
+        var wasReadyToThrow = gameLogic.Dice.IsReadyToThrowDice;
         gameLogic.Dice.Availables = dice.ToList();
-        var isnow = gameLogic.Dice.IsReadyToThrowDice;
-        if (wason && !isnow)
+        var isReadyToThrow = gameLogic.Dice.IsReadyToThrowDice;
+        if (wasReadyToThrow && !isReadyToThrow)
         {
             PlayRollDiceSound();
         }

@@ -21,31 +21,31 @@ public static class BackgammonExtention
         var color = beadColor == BeadColor.NotSet ? row.Color : beadColor;
         // Stays null for any color other than White or Black, so callers must treat null as "no
         // destination".
-        int? return_value = null;
+        int? destination = null;
 
         // White bead destination calculation
         if (color == BeadColor.White)
         {
             // Wait state for row 24 -> 30
-            return_value = row.RowIndex + dice;
+            destination = row.RowIndex + dice;
             // Only an exact landing one past the last row maps to 30; overshooting, for example 22
             // + 5 = 27, is returned unchanged and fails IsValidGameRow.
-            if (return_value == NetworkConstants.BACKGAMMON_ROWS_COUNT)
-                return_value = NetworkConstants.BACKGAMMON_OUT_ROW_WHITE;
+            if (destination == NetworkConstants.BACKGAMMON_ROWS_COUNT)
+                destination = NetworkConstants.BACKGAMMON_OUT_ROW_WHITE;
         }
 
         // Black bead destination calculation
         if (color == BeadColor.Black)
         {
             // Wait state for -1 -> 31
-            return_value = row.RowIndex - dice;
+            destination = row.RowIndex - dice;
             // Only an exact landing one before row 0 maps to 31; for example 2 - 4 = -2 is
             // returned as is.
-            if (return_value == -1)
-                return_value = NetworkConstants.BACKGAMMON_OUT_ROW_BLACK;
+            if (destination == -1)
+                destination = NetworkConstants.BACKGAMMON_OUT_ROW_BLACK;
         }
 
-        return return_value;
+        return destination;
     }
 
     #region helpers
@@ -112,10 +112,10 @@ public static class BackgammonExtention
     /// <summary>
     /// Determines if a specific bead color has any beads present in the game rows.
     /// </summary>
-    /// <param name="Beads">The bead pack containing bead rows.</param>
+    /// <param name="beads">The bead pack containing bead rows.</param>
     /// <param name="color">The color of the beads to check.</param>
     /// <returns>True if the specified color has beads in the game rows, false otherwise.</returns>
-    public static bool HasBeadsInGameRows(this BeadPack Beads, BeadColor color)
+    public static bool HasBeadsInGameRows(this BeadPack beads, BeadColor color)
     {
         // Black scans rows 6 to 23 and White rows 0 to 17, so each color skips six rows at one end
         // of the board.
@@ -127,7 +127,7 @@ public static class BackgammonExtention
         {
             // Only the row's color is checked, not a bead count, so this relies on a row's color
             // reflecting whether it holds beads.
-            if (Beads.GameRows[i].Color == color)
+            if (beads.GameRows[i].Color == color)
                 return true;  // If any row contains a bead of the specified color, return true
         }
 

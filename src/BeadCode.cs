@@ -10,7 +10,7 @@ using TelviTo.Models.NetworkModels.Enums;
 /// </summary>
 public class BeadCode : MonoBehaviour
 {
-    public delegate void HighLightColumnDelegate(int targetrow, ushort[] requiredDice);
+    public delegate void HighLightColumnDelegate(int targetRow, ushort[] requiredDice);
     /// <summary>
     /// Starts with an empty handler so the event can be raised with no subscribers.
     /// </summary>
@@ -50,14 +50,14 @@ public class BeadCode : MonoBehaviour
         TelviTo.Models.Games.BackgammonLogic.BeadTransferEvent -= BackGammonBeadTransfer;
     }
 
-    void BackGammonBeadTransfer(int from, int LastBeadNum, int to)
+    void BackGammonBeadTransfer(int from, int lastBeadNum, int to)
     {
         var toBead = BackGammon.gameLogic.Beads.GameRow(to);
         // Only the top piece of the source point whose colour matches the destination's pieces
         // moves; it takes the new top slot, which is why Num becomes Count - 1.
-        if (Row == from && Color == toBead.Color && Num == LastBeadNum)
+        if (Row == from && Color == toBead.Color && Num == lastBeadNum)
         {
-            Debug.Log($"Trasfered From {from} To {to} Last Bead Num {LastBeadNum}");
+            Debug.Log($"Trasfered From {from} To {to} Last Bead Num {lastBeadNum}");
             this.Row = to;
             this.Num = toBead.Count - 1;
         }

@@ -23,22 +23,22 @@ public class Dice : MonoBehaviour
             // combined.
             var usageList = BackGammon.gameLogic.Dice.Used.Select(i => i * -1).ToList();
 
-            var Grater = BackGammon.gameLogic.Dice.Availables.Select(p => (int)p).Concat(usageList).ToList();
-            int thevalue = 0;
+            var faces = BackGammon.gameLogic.Dice.Availables.Select(p => (int)p).Concat(usageList).ToList();
+            int face = 0;
             // An index past the combined list leaves 0, which falls to the default case and hides
             // this die.
-            if (num < Grater.Count)
-                thevalue = Grater[num];
+            if (num < faces.Count)
+                face = faces[num];
 
-            bool thevalue1 = true;
-            if (thevalue < 0)
+            bool isAvailable = true;
+            if (face < 0)
             {
-                thevalue1 = false;
+                isAvailable = false;
 
-                thevalue *= -1;
+                face *= -1;
             }
             sr.sortingOrder = 1;
-            switch (thevalue)
+            switch (face)
             {
                 case 1:
                     sr.sprite = num1;
@@ -64,7 +64,7 @@ public class Dice : MonoBehaviour
             }
             // Spent dice get a yellow tint at 70% material alpha; available dice are reset to
             // plain white.
-            if (!thevalue1)
+            if (!isAvailable)
             {
                 sr.material.color = Color.white;
                 Color newAlpha = new Color();

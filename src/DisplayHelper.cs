@@ -43,13 +43,13 @@ public class DisplayHelper : GameMonoBehaviour
     {
         if (GameBase.GameName == GameName.Blackjack)
         {
-            var lblSelectMove = GameBase.Turn == GameBase.MyRole;
+            var isMyTurn = GameBase.Turn == GameBase.MyRole;
             // The move panel stays hidden until more than 3000 ms have passed since the dealer's
             // cards were set, whether that time is before or after now.
             var dealerCardSet = Math.Abs(BlackjackUI.DealerSetTime.Subtract(DateTime.UtcNow).TotalMilliseconds) > 3000;
 
 
-            ShowHideObject("SelectBlackjackMovePanel", lblSelectMove && dealerCardSet && !GameBase.IsGamePreview);
+            ShowHideObject("SelectBlackjackMovePanel", isMyTurn && dealerCardSet && !GameBase.IsGamePreview);
         }
 
         ShowHideObject("SyncGameButton", !GameBase.IsGamePreview);
@@ -84,9 +84,9 @@ public class DisplayHelper : GameMonoBehaviour
                     SetText($"{GameBase.Latency} ms");
                     break;
                 case InfoType.BlackjackSelectMovePanel:
-                     var lblSelectMove = GameBase.Turn == GameBase.MyRole;
+                     var isMyTurn = GameBase.Turn == GameBase.MyRole;
                      var dealerCardSet = Math.Abs(BlackjackUI.DealerSetTime.Subtract(DateTime.UtcNow).TotalMilliseconds) > 3000;
-                    gameObject.SetActive(lblSelectMove && dealerCardSet && !GameBase.IsGamePreview);
+                    gameObject.SetActive(isMyTurn && dealerCardSet && !GameBase.IsGamePreview);
                     break;
                 case InfoType.BeadColor:
                     {

@@ -174,10 +174,10 @@ public class LoadLogin : GameMonoBehaviour
         loginButton.enabled = false;
         loginButton.GetComponentInChildren<Text>().text = "در حال ورود";
 
-        var platForm = PlatformTypes.Android;
+        var platform = PlatformTypes.Android;
 
         if (Application.platform == RuntimePlatform.WindowsPlayer)
-            platForm = PlatformTypes.Windows;
+            platform = PlatformTypes.Windows;
 
         var user = usernameInput.GetComponent<InputField>().text;
         var pass = passwordInput.GetComponent<InputField>().text;
@@ -191,7 +191,7 @@ public class LoadLogin : GameMonoBehaviour
         var netDataWriter = new NetDataWriter();
         netDataWriter.Put(user);
         netDataWriter.Put(pass);
-        netDataWriter.Put((short)platForm);
+        netDataWriter.Put((short)platform);
         netDataWriter.Put(Application.version);
         Network.Instance.SendMessage(MessageTag.Login, netDataWriter);
     }

@@ -287,10 +287,10 @@ public class Network : GameBase
         else
         {
             // Set to 9:16 for other scenes (portrait)
-            int width16x9 = Screen.height * 9 / 16; // Calculate width for 9:16 aspect ratio
-            if (Screen.width != width16x9)
+            int width9x16 = Screen.height * 9 / 16; // Calculate width for 9:16 aspect ratio
+            if (Screen.width != width9x16)
             {
-                Screen.SetResolution(width16x9, Screen.height, false); // Set the resolution
+                Screen.SetResolution(width9x16, Screen.height, false); // Set the resolution
             }
         }
     }
@@ -429,8 +429,8 @@ public class Network : GameBase
                         // The unique id goes back with GetGame so the server can resend the
                         // state when the game's scene is already open; otherwise the scene is
                         // loaded instead.
-                        var w = new NetDataWriter();
-                        w.Put(uniqueId);
+                        var writer = new NetDataWriter();
+                        writer.Put(uniqueId);
 
                         var currentScene = SceneManager.GetActiveScene();
                         var activeSceneName = currentScene.name;
@@ -440,7 +440,7 @@ public class Network : GameBase
                             case GameName.Backgammon:
                                 if (activeSceneName == SceneNames.Backgammon)
                                 {
-                                    SendMessage(MessageTag.GetGame, w);
+                                    SendMessage(MessageTag.GetGame, writer);
                                 }
                                 else
                                 {
@@ -451,7 +451,7 @@ public class Network : GameBase
                             case GameName.Blackjack:
                                 if (activeSceneName == SceneNames.Blackjack)
                                 {
-                                    SendMessage(MessageTag.GetGame, w);
+                                    SendMessage(MessageTag.GetGame, writer);
                                 }
                                 else
                                 {
@@ -462,7 +462,7 @@ public class Network : GameBase
                             case GameName.Hokm:
                                 if (activeSceneName == SceneNames.Hokm)
                                 {
-                                    SendMessage(MessageTag.GetGame, w);
+                                    SendMessage(MessageTag.GetGame, writer);
                                 }
                                 else
                                 {

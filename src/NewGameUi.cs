@@ -69,16 +69,16 @@ public class NewGameUi : MonoBehaviour
         GameTimeLabel.text = Code.GameBase.NewGameConfig.GameTimeTitle;
 
         GameCountDropDown.options.Clear();
-        foreach (var e in Code.GameBase.NewGameConfig.GameCountOptions)
-            GameCountDropDown.options.Add(new Dropdown.OptionData(e.Text));
+        foreach (var option in Code.GameBase.NewGameConfig.GameCountOptions)
+            GameCountDropDown.options.Add(new Dropdown.OptionData(option.Text));
         GameCountDropDown.RefreshShownValue();
         GameType.options.Clear();
-        foreach (var e in Code.GameBase.NewGameConfig.GameTypeOptions)
-            GameType.options.Add(new Dropdown.OptionData(e.Text));
+        foreach (var option in Code.GameBase.NewGameConfig.GameTypeOptions)
+            GameType.options.Add(new Dropdown.OptionData(option.Text));
         GameType.RefreshShownValue();
         GameTimeDropDown.options.Clear();
-        foreach (var e in Code.GameBase.NewGameConfig.GameTimeOptions)
-            GameTimeDropDown.options.Add(new Dropdown.OptionData(e.Text));
+        foreach (var option in Code.GameBase.NewGameConfig.GameTimeOptions)
+            GameTimeDropDown.options.Add(new Dropdown.OptionData(option.Text));
         GameTimeDropDown.RefreshShownValue();
 
         // Selected indexes are assigned after the option lists are filled, since a Dropdown clamps

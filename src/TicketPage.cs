@@ -63,11 +63,11 @@ public class TicketPage : MonoBehaviour
 			{
 				string subject = reader.GetString();
 				string body = reader.GetString();
-				string answerr = reader.GetString();
+				string answer = reader.GetString();
 
 				Subject.text = subject;
 				Body.text = body;
-				Answer.text = answerr;
+				Answer.text = answer;
 
 				Subject.enabled = true;
 				Body.enabled = true;

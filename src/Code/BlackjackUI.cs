@@ -125,8 +125,8 @@ namespace Code
             else if (messageTag == MessageTag.ShowEndGameResult)
             {
                 var message = reader.GetString();
-                var data = reader.GetString();
-                ShowEndGameDialog(message, data);
+                var reason = reader.GetString();
+                ShowEndGameDialog(message, reason);
             }
             else if (messageTag == MessageTag.ShowRoundResult)
             {
@@ -158,10 +158,10 @@ namespace Code
                 var roundResultMyHandCards = FindComponent<CardPack>("RoundResultMyHandCards");
                 roundResultMyHandCards.handstr = MyRole == DealerRole ? cards1 : cards2;
                 roundResultMyHandCards.hand_draw();
-                var showMessage = MyRole == DealerRole ? value1 : value2;
+                var handValue = MyRole == DealerRole ? value1 : value2;
 
                 var roundResultMyHandValue = FindComponent<RtlText>("RoundResultMyHandValue");
-                roundResultMyHandValue.text = $"{showMessage}";
+                roundResultMyHandValue.text = $"{handValue}";
                 // Colours are mutually exclusive: exactly one side is green, so a winner that is
                 // neither role shows both red.
                 roundResultMyHandValue.GetComponentInParent<Image>().color = winner == MyRole ? Color.green : Color.red;
@@ -169,10 +169,10 @@ namespace Code
                 var roundResultOppHandCards = FindComponent<CardPack>("RoundResultOppHandCards");
                 roundResultOppHandCards.handstr = MyRole == DealerRole ? cards2 : cards1;
                 roundResultOppHandCards.hand_draw();
-                showMessage = MyRole == DealerRole ? value2 : value1;
+                handValue = MyRole == DealerRole ? value2 : value1;
 
                 var roundResultOppHandValue = FindComponent<RtlText>("RoundResultOppHandValue");
-                roundResultOppHandValue.text = $"{showMessage}";
+                roundResultOppHandValue.text = $"{handValue}";
                 roundResultOppHandValue.GetComponentInParent<Image>().color = winner != MyRole ? Color.green : Color.red;
 
                 FindComponent<RtlText>("RoundResultMessage").text = resultMessage;

@@ -97,9 +97,9 @@ namespace Assets.Code.Backgammon
         public static Vector2 HighlightRow(int rowNum)
         {
             Vector2 position = new Vector2(0, 0);
-            // j is the gap between adjacent points, since R1 and R6 are five points apart. For
-            // example, R1.x = 5 and R6.x = 0 give j = 1.
-            float j = (R1.position.x - R6.position.x) / 5;
+            // pointGap is the gap between adjacent points, since R1 and R6 are five points apart.
+            // For example, R1.x = 5 and R6.x = 0 give pointGap = 1.
+            float pointGap = (R1.position.x - R6.position.x) / 5;
             // This branch has no else, so the chain below still runs for 31. None of its
             // conditions match 31, so its result stays.
             if (rowNum == NetworkConstants.BACKGAMMON_OUT_ROW_BLACK)
@@ -127,25 +127,25 @@ namespace Assets.Code.Backgammon
                 // R13 and R19. rowNum % 6 is the offset in the quarter, so row 8 sits 2j left of
                 // R7.
                 position = R1.position;
-                position.x -= j * (rowNum % 6);
+                position.x -= pointGap * (rowNum % 6);
                 position.y = -3.184f;
             }
             else if (rowNum >= 6 && rowNum < 12)
             {
                 position = R7.position;
-                position.x -= j * (rowNum % 6);
+                position.x -= pointGap * (rowNum % 6);
                 position.y = -3.184f;
             }
             else if (rowNum >= 12 && rowNum < 18)
             {
                 position = R13.position;
-                position.x += j * (rowNum % 6);
+                position.x += pointGap * (rowNum % 6);
                 position.y = 3.15f;
             }
             else if (rowNum >= 18 && rowNum < 24)
             {
                 position = R19.position;
-                position.x += j * (rowNum % 6);
+                position.x += pointGap * (rowNum % 6);
                 position.y = 3.15f;
             }
             return position;
@@ -194,32 +194,32 @@ namespace Assets.Code.Backgammon
             if (color == BeadColor.NotSet) return new Vector2();
 
             Vector2 position = new Vector2(0, 0);
-            float j = (R1.position.x - R6.position.x) / 5;
-            float tt;
+            float pointGap = (R1.position.x - R6.position.x) / 5;
+            float spacing;
             switch (rowNum)
             {
                 case NetworkConstants.BACKGAMMON_OUT_ROW_BLACK:
                     // Out-row spacing depends on the bead count of that row's own color: black for
                     // 31, white for 30. Abs fixes the direction (31 stacks up, 30 down) whatever
                     // the sign of the Rend1→Rend1t gap. Wait rows use the signed value.
-                    tt = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.Black].Count);
+                    spacing = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.Black].Count);
                     position = OutColumnDown.position;
-                    position.y += num * (float)System.Math.Abs(tt);
+                    position.y += num * (float)System.Math.Abs(spacing);
                     break;
                 case NetworkConstants.BACKGAMMON_OUT_ROW_WHITE:
-                    tt = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count);
+                    spacing = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count);
                     position = OutColumnTop.position;
-                    position.y -= num * (float)System.Math.Abs(tt);
+                    position.y -= num * (float)System.Math.Abs(spacing);
                     break;
                 case NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK:
-                    tt = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
+                    spacing = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
                     position = BlackWaitRow.position;
-                    position.y -= num * tt;
+                    position.y -= num * spacing;
                     break;
                 case NetworkConstants.BACKGAMMON_WAIT_ROW_WHITE:
-                    tt = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
+                    spacing = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
                     position = WhiteWaitRow.position;
-                    position.y += num * tt;
+                    position.y += num * spacing;
                     break;
                 default:
                     // Spacing comes from the point's total bead count, so a crowded point is
@@ -235,7 +235,7 @@ namespace Assets.Code.Backgammon
                             if (rowNum >= 0)
                             {
                                 position = R1.position;
-                                position.x -= j * (rowNum % 6);
+                                position.x -= pointGap * (rowNum % 6);
                                 position.y += num * scaleY;
                             }
                             break;
@@ -244,13 +244,13 @@ namespace Assets.Code.Backgammon
                         if (rowNum < 12)
                         {
                             position = R7.position;
-                            position.x -= j * (rowNum % 6);
+                            position.x -= pointGap * (rowNum % 6);
                             position.y += num * scaleY;
                             break;
                         }
 
                         position = R13.position;
-                        position.x += j * (rowNum % 6);
+                        position.x += pointGap * (rowNum % 6);
                         position.y -= num * scaleY;
                         break;
                     }
@@ -258,7 +258,7 @@ namespace Assets.Code.Backgammon
                     if (rowNum < NetworkConstants.BACKGAMMON_ROWS_COUNT)
                     {
                         position = R19.position;
-                        position.x += j * (rowNum % 6);
+                        position.x += pointGap * (rowNum % 6);
                         position.y -= num * scaleY;
                     }
                     break;

@@ -61,17 +61,17 @@ namespace Assets.Code.Game
             }
         }
 
-        public static Sprite FindSprite(string patch, string name)
+        public static Sprite FindSprite(string path, string name)
         {
-            return Resources.LoadAll<Sprite>(patch).FirstOrDefault(item => item.name == name);
+            return Resources.LoadAll<Sprite>(path).FirstOrDefault(item => item.name == name);
         }
 
         public static void AdminMsg(string input, string backlink = "")
         {
             // The AdminMSG prefab needs a receiver method AdminMsg_show that takes a string array
             // of {message, backlink}.
-            GameObject c = (GameObject)Instantiate(Resources.Load("Prefab/AdminMSG"));
-            c.SendMessage("AdminMsg_show", new string[] { input, backlink });
+            GameObject adminMsg = (GameObject)Instantiate(Resources.Load("Prefab/AdminMSG"));
+            adminMsg.SendMessage("AdminMsg_show", new string[] { input, backlink });
 
         }
 

@@ -11,9 +11,9 @@ namespace TelviTo.Models.NetworkModels.Enums
         /// <summary>
         /// Any role other than the two players, including None, maps to None.
         /// </summary>
-        public static Role Opposite(this Role roleRole)
+        public static Role Opposite(this Role role)
         {
-            return roleRole switch
+            return role switch
             {
                 Role.Player1 => Role.Player2,
                 Role.Player2 => Role.Player1,
