@@ -22,8 +22,7 @@ public class AvatarSelector : MonoBehaviour
 
     public void UpdateAvatar(float value)
     {
-        var convert = (int)value;
-        num = convert;
+        num = (int)value;
     }
 
     /// <summary>

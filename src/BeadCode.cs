@@ -78,11 +78,10 @@ public class BeadCode : MonoBehaviour
     {
         if (this.IsReal && !Code.GameBase.IsGamePreview)
         {
-            // Only the player's own pieces on their turn react, and rows 30 and 31 are excluded
-            // from selection.
+            // Only the player's own pieces on their turn react, and the out rows are excluded from
+            // selection.
             if (BackGammon.gameLogic.TurnColor == BackGammon.MyColor && BackGammon.MyColor == Color && Row != NetworkConstants.BACKGAMMON_OUT_ROW_BLACK && Row != NetworkConstants.BACKGAMMON_OUT_ROW_WHITE)
             {
-                var bead = this.gameObject.GetComponent<BeadCode>();
                 //if it is owner bead and it is my color
                 if (BackGammon.gameLogic.SelectedRow.HasValue)
                 {
@@ -113,7 +112,7 @@ public class BeadCode : MonoBehaviour
                     {
                         Destroy(item);
                     }
-                    var rows = BackGammon.gameLogic.ShowAvailableOptions(bead.Row);
+                    var rows = BackGammon.gameLogic.ShowAvailableOptions(Row);
                     foreach (var row in rows)
                     {
                         BeadCode.HighlightColumn(row.TargetRow, row.DiceNeed);
@@ -165,9 +164,7 @@ public class BeadCode : MonoBehaviour
     public void DestroyMe()
     {
         TelviTo.Models.Games.BackgammonLogic.BeadTransferEvent -= BackGammonBeadTransfer;
-        BeadCode bead = this.gameObject.GetComponent<BeadCode>();
-
-        BeadObjects.Remove(bead);
+        BeadObjects.Remove(this);
         Destroy(this.gameObject);
     }
     private void OnDestroy()

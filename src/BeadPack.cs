@@ -63,11 +63,11 @@ public class BeadPack : INetSerializable
         WaitRow = new Dictionary<BeadColor, BeadRow>();
         OutRow = new Dictionary<BeadColor, BeadRow>();
 
-        WaitRow[BeadColor.White] = (reader.Get(() => new BeadRow()));
-        WaitRow[BeadColor.Black] = (reader.Get(() => new BeadRow()));
+        WaitRow[BeadColor.White] = reader.Get(() => new BeadRow());
+        WaitRow[BeadColor.Black] = reader.Get(() => new BeadRow());
 
-        OutRow[BeadColor.White] = (reader.Get(() => new BeadRow()));
-        OutRow[BeadColor.Black] = (reader.Get(() => new BeadRow()));
+        OutRow[BeadColor.White] = reader.Get(() => new BeadRow());
+        OutRow[BeadColor.Black] = reader.Get(() => new BeadRow());
 
     }
     public override string ToString()

@@ -67,8 +67,7 @@ public class Dice : MonoBehaviour
             if (!isAvailable)
             {
                 sr.material.color = Color.white;
-                Color newAlpha = new Color();
-                newAlpha = sr.material.color;
+                Color newAlpha = sr.material.color;
                 newAlpha.a = .7f; //adjust alpha here from 0 to 1
                 sr.color = Color.yellow;
                 sr.material.color = newAlpha;

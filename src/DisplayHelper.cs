@@ -125,7 +125,7 @@ public class DisplayHelper : GameMonoBehaviour
                             case GameName.Blackjack:
                                 // For Blackjack the count is scaled by 1000 and shown as a money
                                 // amount, so 5 becomes the formatted value of 5000.
-                                value = Fa.NumberToMoney((decimal)(GameBase.GameCount * 1000)) + "بت ";
+                                value = Fa.NumberToMoney(GameBase.GameCount * 1000) + "بت ";
                                 break;
                             default:
                                     value = GameBase.GameCount.ToString();
@@ -139,7 +139,7 @@ public class DisplayHelper : GameMonoBehaviour
                     GetComponent<RtlText>().text = GameBase.GameType.ToString();
                     break;
                 case InfoType.GamePrice:
-                    GetComponent<RtlText>().text = Fa.NumberToMoney((decimal)GameBase.GamePrice);
+                    GetComponent<RtlText>().text = Fa.NumberToMoney(GameBase.GamePrice);
                     break;
                 case InfoType.GameTime:
                     GetComponent<RtlText>().text = GameBase.GameTime.ToFarsi();
@@ -158,7 +158,7 @@ public class DisplayHelper : GameMonoBehaviour
                     }
                     break;
                 case InfoType.Balance:
-                    SetText($"موجودی: {Fa.NumberToMoney((decimal)GameBase.MyBalance)} ");
+                    SetText($"موجودی: {Fa.NumberToMoney(GameBase.MyBalance)} ");
                     break;
                 case InfoType.Avatar:
                     switch (Role)

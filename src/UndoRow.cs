@@ -181,7 +181,7 @@ public class UndoPack : INetSerializable
         var length = reader.GetUShort();  // Get the length of the undo list
         for (int idx = 0; idx < length; ++idx)
         {
-            UndoRow undo = reader.Get(() => (new UndoRow()));
+            UndoRow undo = reader.Get(() => new UndoRow());
             UndoList.Add(undo);  // Add each deserialized move to the undo list
         }
     }

@@ -51,9 +51,7 @@ namespace Code
             set
             {
                 var dealerLabel = FindComponent<RtlText>("DealerLabel");
-                var test = "نا معلوم";
-                test = $"بانکدار: {(value == MyRole ? MyUsername : OppUsername)}";
-                dealerLabel.text = test;
+                dealerLabel.text = $"بانکدار: {(value == MyRole ? MyUsername : OppUsername)}";
             }
         }
 

@@ -204,12 +204,12 @@ namespace Assets.Code.Backgammon
                     // the sign of the Rend1→Rend1t gap. Wait rows use the signed value.
                     spacing = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.Black].Count);
                     position = OutColumnDown.position;
-                    position.y += num * (float)System.Math.Abs(spacing);
+                    position.y += num * System.Math.Abs(spacing);
                     break;
                 case NetworkConstants.BACKGAMMON_OUT_ROW_WHITE:
                     spacing = CalculateScaleY(BackGammon.gameLogic.Beads.OutRow[BeadColor.White].Count);
                     position = OutColumnTop.position;
-                    position.y -= num * (float)System.Math.Abs(spacing);
+                    position.y -= num * System.Math.Abs(spacing);
                     break;
                 case NetworkConstants.BACKGAMMON_WAIT_ROW_BLACK:
                     spacing = CalculateScaleY(BackGammon.gameLogic.Beads.WaitRow[color].Count);
