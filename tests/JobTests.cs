@@ -406,6 +406,7 @@ namespace AceGame.Tests
             var white = h.Join("rosa");
             var black = h.Join("sam");
             white.Send(MessageTag.NewGame, w => w.Put(new GameInfoModel { GameName = GameName.Backgammon, GameCount = 1, GamePrice = 10000, GameTime = GameTime.Normal }));
+            h.Await(white, MessageTag.MainMenu);
             black.Send(MessageTag.SearchGame);
             var game = h.Await(white, MessageTag.IsReady).Get(() => new GameInfoModel());
             white.Send(MessageTag.IsReady, w => w.Put(game.UniqueId));
