@@ -18,7 +18,7 @@ public class DiceSelector : MonoBehaviour
         }
         // Values outside 0 to 63 are reset to 0 without updating the sprite; the next frame then
         // loads sprite "l0".
-        if (this.num < 0 || this.num > 0x3f)
+        if (this.num < 0 || this.num > 63)
         {
             this.num = 0;
             return;

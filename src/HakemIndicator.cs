@@ -1,7 +1,7 @@
 using Code;
 using UnityEngine.UI;
 using UnityEngine;
-using Hakem = TelviTo.Models.NetworkModels.Enums.Role;
+using TelviTo.Models.NetworkModels.Enums;
 
 public class HakemIndicator : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class HakemIndicator : MonoBehaviour
         bool isMyHakem = HokmGame.Hakem == GameBase.MyRole;
 
         // With no Hakem chosen, both indicators are hidden.
-        if (HokmGame.Hakem == Hakem.None)
+        if (HokmGame.Hakem == Role.None)
         {
             GetComponent<Image>().enabled = false;
             return;

@@ -84,7 +84,7 @@ namespace Code.Pages
                     {
                         // Each name gets a copy of the sample text object, and its RtlText shows
                         // the name.
-                        var newObj = (Component)Instantiate(sample);
+                        var newObj = Instantiate(sample);
                         newObj.GetComponent<RtlText>().text = user;
                         newObj.transform.SetParent(onlineList.transform);
                         // SetParent keeps world scale by default, so scale is reset to 1 to undo
